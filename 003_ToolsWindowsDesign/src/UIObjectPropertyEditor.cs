@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Drawing.Design;
+using Ixneren.Tools.ComponentModel.Design;
 
 namespace Tools.Windows.Design
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 using BarcObjectModel;
 using Ixneren.Tools.ComponentModel.Design;
-using Ixneren.Tools.Debug;
 using Ixneren.Tools.Text;
 using System.Windows.Forms;
 using System.Web;

@@ -4,7 +4,7 @@ namespace ALVEVIA
   using System.IO;
   using System.Runtime.InteropServices;
   using BarcObjectModel;
-  using Ixneren.Tools.Windows.Forms.InnerProgress2;
+  using static Ixneren.Tools.Windows.Forms.InnerProgress2;
 
   /// <summary>
   /// Adapter between the BarcObjectModel databank interface and the ALVEVIACommunicator serial
@@ -330,11 +330,10 @@ namespace ALVEVIA
       if (doc.Records.Count == 0)
         return returnValue;
 
-      Ixneren.Tools.Windows.Forms.Progress.ProgressForm.ProgressText = "Príprava položiek...";
-      ((System.Windows.Forms.Control)Ixneren.Tools.Windows.Forms.Progress.ProgressForm).Refresh();
+      Progress.ProgressText = "Príprava položiek...";
       returnValue = Records.ConvertToModel(doc.Records, this.ObjectCreator);
 
-      Ixneren.Tools.Windows.Forms.Progress.ProgressForm.ProgressText = "Záloha položiek...";
+      Progress.ProgressText = "Záloha položiek...";
       // Backup handlers receive the converted records before they are returned.
       if (this.Backup != null)
         this.Backup(returnValue);
@@ -915,12 +914,10 @@ namespace ALVEVIA
                             cl8000Record.ReqSNs = record.ReqSNs;
                             cl8000Record.Quantity = record.Quantity;
                             cl8000Record.UserCode = record.UserObject != null && record.UserObject.UserCode != null ? record.UserObject.UserCode : "";
-                            // cl8000Record was just created, so SNs holds only what Record's
-                            // constructor puts there. It is enumerated while Add is called on the
-                            // same collection.
-                            if (cl8000Record.SNs != null && cl8000Record.SNs.Count > 0)
+                            // The record's own serial numbers are checked and copied into SNs.
+                            if (record.SerialNumbersObject != null && record.SerialNumbersObject.Count > 0)
                             {
-                              foreach (ISerialNumber serial in cl8000Record.SNs)
+                              foreach (ISerialNumber serial in record.SerialNumbersObject)
                               {
                                 this.CheckCloseRequest(); //kontrola prerusenia uzivatelom
 

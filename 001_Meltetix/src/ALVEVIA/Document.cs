@@ -137,7 +137,7 @@ namespace ALVEVIA
         {
             get { return this.Price.ToString(); }
             set { if (!String.IsNullOrEmpty(value != null ? value.Trim() : value))
-                    this.Price = decimal.Parse(value.Replace(" ", "").Replace(ALVEVIACommunicator.CL8000DecSepar, ALVEVIACommunicator.MeltetixDecSepar));
+                    this.Price = decimal.Parse(value.Replace(" ", "").Replace(ALVEVIACommunicator.CL8000DecSepar, ALVEVIACommunicator.BarcDecSepar));
                 else
                     this.Price = decimal.Zero;
             }
@@ -188,10 +188,10 @@ namespace ALVEVIA
         /// Copies the header into the host model. Customer, text, user, records and error are set
         /// only when non-empty, so an empty value leaves the model's own default.
         /// </summary>
-        public static MeltetixObjectModel.IDocument ConvertToModel(Document document, MeltetixObjectModel.IObjectCreator oc)
+        public static BarcObjectModel.IDocument ConvertToModel(Document document, BarcObjectModel.IObjectCreator oc)
         {
             if (document == null) return null;
-            MeltetixObjectModel.IDocument bomDocument = oc.CreateDocumet();
+            BarcObjectModel.IDocument bomDocument = oc.CreateDocumet();
             
             bomDocument.ActualPrice = document.ActualPrice;
             if (document.CustomerCode != null && document.CustomerCode.Length > 0)
@@ -201,15 +201,15 @@ namespace ALVEVIA
             }
             // DocumentId is passed as its decimal string, so 42 becomes "42".
             bomDocument.DocumentId = document.DocumentId.ToString();
-            bomDocument.DocumentType = MeltetixObjectModel.DocumentType.Issue;
+            bomDocument.DocumentType = BarcObjectModel.DocumentType.Issue;
             if (document.Type == "P")
-                bomDocument.DocumentType = MeltetixObjectModel.DocumentType.Issue;
+                bomDocument.DocumentType = BarcObjectModel.DocumentType.Input;
             bomDocument.Id = document.Id;
             bomDocument.Price = document.Price;
             bomDocument.RecordsCount = document.RecordsCount;
             // The integer is cast straight to the model enum, so a number with no matching member
             // is still stored as that number.
-            bomDocument.Status = (MeltetixObjectModel.Status)document.Status;
+            bomDocument.Status = (BarcObjectModel.Status)document.Status;
             if (document.Text != null && document.Text.Length > 0)
                 bomDocument.Text = document.Text;
             // A user object is created only for a non-empty user code, and UserName must then be
@@ -268,9 +268,9 @@ namespace ALVEVIA
                 // The terminal's decimal separator is swapped for the host's before parsing, and a
                 // blank or unparsable price becomes zero. TryParse writes the backing field,
                 // bypassing the property.
-                if (!decimal.TryParse(answer.Substring(38, 9).Trim().Replace(ALVEVIACommunicator.CL8000DecSepar, ALVEVIACommunicator.MeltetixDecSepar), out this.price))
+                if (!decimal.TryParse(answer.Substring(38, 9).Trim().Replace(ALVEVIACommunicator.CL8000DecSepar, ALVEVIACommunicator.BarcDecSepar), out this.price))
                     this.price = decimal.Zero;
-                if (!decimal.TryParse(answer.Substring(47, 9).Trim().Replace(ALVEVIACommunicator.CL8000DecSepar, ALVEVIACommunicator.MeltetixDecSepar), out this.actualPrice))
+                if (!decimal.TryParse(answer.Substring(47, 9).Trim().Replace(ALVEVIACommunicator.CL8000DecSepar, ALVEVIACommunicator.BarcDecSepar), out this.actualPrice))
                     this.actualPrice = decimal.Zero;
                 this.CustomerCode = answer.Substring(56, 6).Trim();
                 // Goes through UserCode, which creates a User when none exists yet.

@@ -155,10 +155,10 @@ namespace ALVEVIA
         /// <summary>
         /// Converts to the host model through the supplied creator. A null record gives null.
         /// </summary>
-        public static MeltetixObjectModel.IRecord ConvertToModel(Record record, MeltetixObjectModel.IObjectCreator oc)
+        public static BarcObjectModel.IRecord ConvertToModel(Record record, BarcObjectModel.IObjectCreator oc)
         {
             if (record == null) return null;
-            MeltetixObjectModel.IRecord bomRecord = oc.CreateRecord();
+            BarcObjectModel.IRecord bomRecord = oc.CreateRecord();
             bomRecord.BarCodeObject = oc.CreateBarCode(record.BarCode);
             bomRecord.Name = record.Name;
             bomRecord.Price = record.Price;
@@ -206,11 +206,11 @@ namespace ALVEVIA
                 // The terminal's decimal separator is replaced by the host's before parsing, and a
                 // blank or unparsable field becomes zero. TryParse writes the backing field
                 // directly, bypassing the property.
-                if (!decimal.TryParse(answer.Substring(64, 6).Trim().Replace(ALVEVIACommunicator.CL8000DecSepar, ALVEVIACommunicator.MeltetixDecSepar), out this.quantity))
+                if (!decimal.TryParse(answer.Substring(64, 6).Trim().Replace(ALVEVIACommunicator.CL8000DecSepar, ALVEVIACommunicator.BarcDecSepar), out this.quantity))
                     this.quantity = decimal.Zero;
-                if (!decimal.TryParse(answer.Substring(70, 6).Trim().Replace(ALVEVIACommunicator.CL8000DecSepar, ALVEVIACommunicator.MeltetixDecSepar), out this.actualQuantity))
+                if (!decimal.TryParse(answer.Substring(70, 6).Trim().Replace(ALVEVIACommunicator.CL8000DecSepar, ALVEVIACommunicator.BarcDecSepar), out this.actualQuantity))
                     this.actualQuantity = decimal.Zero; 
-                if (!decimal.TryParse(answer.Substring(76, 7).Trim().Replace(ALVEVIACommunicator.CL8000DecSepar, ALVEVIACommunicator.MeltetixDecSepar), out this.price))
+                if (!decimal.TryParse(answer.Substring(76, 7).Trim().Replace(ALVEVIACommunicator.CL8000DecSepar, ALVEVIACommunicator.BarcDecSepar), out this.price))
                     this.price = decimal.Zero; 
                 this.Name = answer.Substring(83, 28).Trim();
                 this.Place = answer.Substring(111, 4).Trim();

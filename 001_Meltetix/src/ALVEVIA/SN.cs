@@ -26,10 +26,10 @@ namespace ALVEVIA
             get { return this.error; }
             set { this.error = value; }
         }
-        public static MeltetixObjectModel.ISerialNumber ConvertToModel(SN sn, MeltetixObjectModel.IObjectCreator oc)
+        public static BarcObjectModel.ISerialNumber ConvertToModel(SN sn, BarcObjectModel.IObjectCreator oc)
         {
             if (sn == null) return null;
-            MeltetixObjectModel.ISerialNumber bomSN = oc.CreateSerialNumber();
+            BarcObjectModel.ISerialNumber bomSN = oc.CreateSerialNumber();
             bomSN.SerialNo = sn.SerialNo;
             // The error object is created even when Error is null or empty.
             bomSN.ErrorObject = oc.CreateError();

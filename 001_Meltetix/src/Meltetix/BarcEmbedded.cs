@@ -69,16 +69,16 @@ namespace Meltetix
         }
         #endregion inicializacia COM
         #region Exceptions
-        private static BarcException barcException = new BarcException("Neznáma chyba.");
+        private static MeltetixException barcException = new MeltetixException("Neznáma chyba.");
 
-        public BarcException BarcException
+        public MeltetixException BarcException
         {
             get
             {
                 try
                 {
                     // barcException is static, so every instance shares the last recorded error.
-                    return barcException == null ? new BarcException() : barcException;
+                    return barcException == null ? new MeltetixException() : barcException;
                 }
                 catch (Exception ex)
                 {
@@ -109,7 +109,7 @@ namespace Meltetix
         {
             try
             {
-                if (GlobalBarc.IsDebugMode) GlobalBarc.BarcTrace.TraceData(TraceEventType.Information, 0, new object[] { "MakeOperation start", xml });
+                if (GlobalMeltetix.IsDebugMode) GlobalMeltetix.BarcTrace.TraceData(TraceEventType.Information, 0, new object[] { "MakeOperation start", xml });
                 Processing process = new Processing();
                 DataOut result = process.Process(xml);
                 if (result == null)
@@ -119,7 +119,7 @@ namespace Meltetix
             }
             catch (Exception ex)
             {
-                GlobalBarc.HandleException(ex, false);
+                GlobalMeltetix.HandleException(ex, false);
                 // ThrowEx always throws, so the return below is never reached; it only satisfies
                 // the compiler.
                 ThrowEx(ex);
@@ -127,7 +127,7 @@ namespace Meltetix
             }
             finally
             {
-                if (GlobalBarc.IsDebugMode) GlobalBarc.BarcTrace.TraceData(TraceEventType.Information, 0, new object[] { "MakeOperation end", xml });
+                if (GlobalMeltetix.IsDebugMode) GlobalMeltetix.BarcTrace.TraceData(TraceEventType.Information, 0, new object[] { "MakeOperation end", xml });
             }
         }
         #endregion
@@ -145,7 +145,7 @@ namespace Meltetix
             { }
             // The wrapped exception is stored before it is thrown so COM clients can read it later
             // through the BarcException property.
-            barcException = new BarcException(ex);
+            barcException = new MeltetixException(ex);
             throw barcException;
         }
         #endregion

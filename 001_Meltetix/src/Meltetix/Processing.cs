@@ -1,10 +1,10 @@
 using System;
 using System.Data;
 using System.IO;
-using Ixneren.Tools.Windows.Forms.InnerProgress2;
+using static Ixneren.Tools.Windows.Forms.InnerProgress2;
 using Meltetix.Classes;
 using Meltetix.Objects;
-using Ixneren.Tools.TraceS;
+using static Ixneren.Tools.TraceS;
 using System.Linq;
 
 namespace Meltetix
@@ -61,7 +61,7 @@ namespace Meltetix
             }
             finally
             {
-                if(!GlobalBarc.IsBarcServer) Ixneren.Tools.Windows.Forms.InnerProgress2.Progress.StopProgress();
+                if(!GlobalMeltetix.IsBarcServer) Ixneren.Tools.Windows.Forms.InnerProgress2.Progress.StopProgress();
             }
         }
 
@@ -88,26 +88,26 @@ namespace Meltetix
                     // The progress window is skipped for any job that contains DeviceSetup, since
                     // that command opens its own configuration and must not sit behind the
                     // progress window.
-                    if (!GlobalBarc.IsBarcServer && (barc.Commands == null || !barc.Commands.Any(x => x.OperationType == Command.CommandType.DeviceSetup)))
+                    if (!GlobalMeltetix.IsBarcServer && (barc.Commands == null || !barc.Commands.Any(x => x.OperationType == Command.CommandType.DeviceSetup)))
                     {
                         ShowProgress();
                     }
 
                     DataOut ret = null;
 
-                    if (GlobalBarc.IsBarcServer)
+                    if (GlobalMeltetix.IsBarcServer)
                     {
                         // On the server, a missing or empty device list is reported as a warning
                         // rather than processed, because the job's own device would otherwise be
                         // used unchecked.
-                        if (GlobalBarc.ConfigServer == null || !GlobalBarc.ConfigServer.IsConfigured ||
-                            GlobalBarc.ConfigServer.Devices == null || GlobalBarc.ConfigServer.Devices.Count == 0)
+                        if (GlobalMeltetix.ConfigServer == null || !GlobalMeltetix.ConfigServer.IsConfigured ||
+                            GlobalMeltetix.ConfigServer.Devices == null || GlobalMeltetix.ConfigServer.Devices.Count == 0)
                             throw new MessageException("Server nie je nakonfigurovaný.", System.Diagnostics.TraceEventType.Warning, true);
 
                         if (barc.Setup == null) barc.Setup = new Setup();
                         // On the server the device named in the request is always replaced by the
                         // first configured device, so a client cannot choose the hardware.
-                        barc.Setup.Device = GlobalBarc.ConfigServer.Devices.FirstOrDefault();
+                        barc.Setup.Device = GlobalMeltetix.ConfigServer.Devices.FirstOrDefault();
                         ret = ProcessComm(barc);
                     }
                     else
@@ -175,7 +175,7 @@ namespace Meltetix
             {
                 // The exception is logged and passed on to the caller; the finally in Process
                 // still stops the progress window.
-                GlobalBarc.HandleException(ex, false);
+                GlobalMeltetix.HandleException(ex, false);
                 throw ex;
             }
         }
@@ -341,7 +341,7 @@ namespace Meltetix
                         databank.AddDocuments(cmd.Documents, ret, true);
                         break;
                     case Command.CommandType.DeviceSetup:
-                        if (!GlobalBarc.IsBarcServer)
+                        if (!GlobalMeltetix.IsBarcServer)
                         {
                             // The progress window is closed before configuration, because the
                             // setup dialog needs the user's attention.
@@ -399,7 +399,7 @@ namespace Meltetix
 
         private void ShowProgress()
         {
-            if (!GlobalBarc.IsBarcServer)
+            if (!GlobalMeltetix.IsBarcServer)
                 Ixneren.Tools.Windows.Forms.InnerProgress2.Progress.StartProgress(true);
         }
     }

@@ -1,16 +1,35 @@
 using Meltetix.Classes;
 using System;
 using System.Diagnostics;
+using System.Linq;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
+using Meltetix.Classes.ServerServices;
+using Meltetix.Database;
+using Meltetix.Forms;
 
 namespace Meltetix
 {
     [System.Runtime.InteropServices.ComVisible(false)]
     public static class Program
     {
+        [STAThread]
+        public static void Main(string[] args)
+        {
+            if (args.Any(a => a.Equals("/server", StringComparison.OrdinalIgnoreCase)))
+            {
+                Server.RunServer(true);
+                Application.Run();
+            }
+            else if (args.Any(a => a.Equals("/config", StringComparison.OrdinalIgnoreCase)))
+                Application.Run(new frmConfig2(true, ConfigServer.Load()));
+            else
+                RunProcess(args);
+        }
+
         public static void Log(string text)
         {
-            GlobalBarc.HandleMessage(TraceEventType.Information, text, false);
+            GlobalMeltetix.HandleMessage(TraceEventType.Information, text, false);
         }
 
         /// <summary>
@@ -22,18 +41,16 @@ namespace Meltetix
             string outFile = "";
             foreach (var param in args)
             {
-                // The whole argument is lowercased, so the file paths lose their original case as
-                // well.
                 string par = param.ToLower();
                 if (par.IndexOf("/in:") >= 0)
                 {
                     // IndexOf matches the switch anywhere in the argument, and Replace removes
                     // every occurrence of it.
-                    inFile = par.Replace("/in:", "").Trim();
+                    inFile = Regex.Replace(param, "/in:", "", RegexOptions.IgnoreCase).Trim();
                 }
                 if (par.IndexOf("/out:") >= 0)
                 {
-                    outFile = par.Replace("/out:", "").Trim();
+                    outFile = Regex.Replace(param, "/out:", "", RegexOptions.IgnoreCase).Trim();
                 }
                 if (par.IndexOf("?") >= 0)
                 {

@@ -132,7 +132,7 @@ namespace Ixneren.Tools.Diagnostics
         /// <param name="eventId">Id udalosti. Nezávisla od inych parametrov slúži na jej ľahšie vyhľadanie.</param>
         /// <param name="categoryId">Identifikácia zaradenia. Môže sa nastaviť ľubovolne.</param>
         /// <param name="rawData"> Surové dáta. Ak null nastaví to na "".</param>
-        public void WriteEvent(string source, string message, EventLogEntryType type, int eventId, int categoryId, string rawData)
+        public void WriteEvent(string source, string message, EventLogEntryType type, int eventId, int categoryId, string rawData = null)
         {
             try
             {

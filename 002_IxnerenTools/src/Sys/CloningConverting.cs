@@ -101,7 +101,7 @@ namespace Ixneren.Tools.Sys
         /// <param name="retTypeOfCollection"></param>
         /// <param name="retTypeOfCollectionItem"></param>
         /// <returns></returns>
-        internal static object ConvertCollection(object list, Type retTypeOfCollection, Type retTypeOfCollectionItem)
+        public static object ConvertCollection(object list, Type retTypeOfCollection, Type retTypeOfCollectionItem)
         {
             if (list == null)
             {
@@ -178,7 +178,7 @@ namespace Ixneren.Tools.Sys
 
             foreach (PropertyInfo propertyInfo in retType.GetProperties(BindingFlags.Instance | BindingFlags.Public))
             {
-                object item = propertyInfo.GetValue(obj, null);
+                object item = obj.GetType().GetProperty(propertyInfo.Name)?.GetValue(obj, null);
                 // Only cloneable values are carried over. Any other value is set as null, which
                 // becomes the default for a value-type property.
                 propertyInfo.SetValue(retObject, (item as ICloneable)?.Clone(), null);

@@ -178,7 +178,6 @@ namespace Meltetix.Forms
             this.txtPOSServerIP.TabIndex = 2;
             this.txtPOSServerIP.Text = "localhost";
             this.tt.SetToolTip(this.txtPOSServerIP, "IP (alebo názov) počítača, na ktorom je spustený lorviTo POS Manažér Server");
-            this.txtPOSServerIP.Visible = false;
             this.txtPOSServerIP.KeyDown += new System.Windows.Forms.KeyEventHandler(this.frmConfig2_KeyDown);
             // 
             // label5
@@ -190,7 +189,6 @@ namespace Meltetix.Forms
             this.label5.TabIndex = 4;
             this.label5.Text = "IP / názov servera";
             this.tt.SetToolTip(this.label5, "IP (alebo názov) počítača, na ktorom je spustený lorviTo POS Manažér Server");
-            this.label5.Visible = false;
             // 
             // nudPOSPort
             // 
@@ -232,7 +230,6 @@ namespace Meltetix.Forms
             this.button1.Text = "Test otv.";
             this.tt.SetToolTip(this.button1, "Test otvorenia a zastavenia servera.");
             this.button1.UseVisualStyleBackColor = true;
-            this.button1.Visible = false;
             this.button1.Click += new System.EventHandler(this.button1_Click);
             // 
             // label1
@@ -533,7 +530,6 @@ namespace Meltetix.Forms
             this.ibtnContextMenuShow.Size = new System.Drawing.Size(37, 36);
             this.ibtnContextMenuShow.TabIndex = 38;
             this.ibtnContextMenuShow.ToolTip = "Zobraziť rozšírenú ponuku nástrojov";
-            this.ibtnContextMenuShow.Visible = false;
             this.ibtnContextMenuShow.ButtonClick += new System.EventHandler(this.ibtnContextMenuShow_ButtonClick);
             // 
             // frmConfig2

@@ -9,7 +9,6 @@ using System.ServiceProcess;
 using Meltetix.Database;
 using Meltetix.Objects;
 using Meltetix.Classes;
-using Ixneren.Tools.Integrace;
 using Ixneren.Tools.Xml;
 using Meltetix.Classes.ServerServices;
 

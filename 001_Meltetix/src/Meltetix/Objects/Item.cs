@@ -187,4 +187,94 @@ namespace Meltetix.Objects
 
         #endregion
     }
+
+    /// <summary>
+    /// Товар
+    /// </summary>
+    [ComVisible(false)]
+    public class Item : IItem, ICloneable
+    {
+        private string id;
+        private string name;
+        private decimal quantity;
+        private decimal price;
+        private string text;
+        private Status status = Status.NotProcessed;
+        private IBarCodes barCodes;
+        private IError error;
+
+        [XmlAttribute()]
+        public string Id
+        {
+            get { return id; }
+            set { id = value; }
+        }
+
+        public string Name
+        {
+            get { return name; }
+            set { name = value; }
+        }
+
+        public decimal Quantity
+        {
+            get { return quantity; }
+            set { quantity = value; }
+        }
+
+        public decimal Price
+        {
+            get { return price; }
+            set { price = value; }
+        }
+
+        public string Text
+        {
+            get { return text; }
+            set { text = value; }
+        }
+
+        public Status Status
+        {
+            get { return status; }
+            set { status = value; }
+        }
+
+        [XmlIgnore]
+        public IBarCodes BarCodesObject
+        {
+            get { return barCodes; }
+            set { barCodes = value; }
+        }
+
+        public BarCodes BarCodes
+        {
+            get { return Objects.BarCodes.ConvertFromModel(barCodes); }
+            set { barCodes = Objects.BarCodes.ConvertToModel(value); }
+        }
+
+        [XmlIgnore]
+        public IError ErrorObject
+        {
+            get { return error; }
+            set { error = value; }
+        }
+
+        public Error Error
+        {
+            get { return Error.ConvertFromModel(error); }
+            set { error = value; }
+        }
+
+        // Convertion from interface to object
+        public static Item ConvertFromModel(IItem obj)
+        {
+            return ObjectCreator.ConvertObject(obj, typeof(Item)) as Item;
+        }
+
+        public object Clone()
+        {
+            return ObjectCreator.CreateDeepClone(MemberwiseClone());
+        }
+    }
 }

@@ -68,7 +68,7 @@ namespace Ixneren.Tools.ComponentModel.Design
 		/// </summary>
 		public Enum GetEnum(string description)
 		{
-			foreach(Enum e in Values)
+			foreach(Enum e in Values ?? base.GetStandardValues(null))
 			{
 				string s = GetDescription(e);
 				if (s == description)

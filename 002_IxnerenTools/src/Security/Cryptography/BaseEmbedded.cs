@@ -1,7 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Security.Cryptography.X509Certificates;
-using Ixneren.Tools.TraceS;
+using static Ixneren.Tools.TraceS;
 
 namespace Ixneren.Tools.Security.Cryptography {
 	public abstract class BaseEmbedded {

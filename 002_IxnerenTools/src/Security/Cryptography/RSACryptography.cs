@@ -1,4 +1,4 @@
-using Ixneren.Tools.TraceS;
+using static Ixneren.Tools.TraceS;
 using System;
 using System.Security.Cryptography.X509Certificates;
 using System.Security.Cryptography;
