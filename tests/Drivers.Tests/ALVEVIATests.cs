@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
-using ALVEVIA;
+using Meltetix.Objects;
+using DatabankCL8000EV = ALVEVIA.DatabankCL8000EV;
+using Record = Meltetix.Objects.Record;
 using BarcObjectModel;
 using Xunit;
 
@@ -9,12 +11,17 @@ namespace Drivers.Tests
     public class ALVEVIATests
     {
         static DatabankCL8000EV Databank(string serial = Terminal.ID) =>
-            new DatabankCL8000EV(1, 115200, serial) { ObjectCreator = new Creator(), ProgessBar = new Bar() };
+            new DatabankCL8000EV(1, 115200, serial) { ObjectCreator = new ObjectCreator(), ProgessBar = new Bar() };
 
-        static Docs Docs(params string[] ids) => new Docs(ids.Select(id => new Doc { Id = id, DocumentType = DocumentType.Input }));
+        static DocumentsI Docs(params string[] ids)
+        {
+            var docs = new DocumentsI();
+            foreach (var id in ids) docs.Add(new Document { Id = id, DocumentType = DocumentType.Input });
+            return docs;
+        }
 
-        static Itm Item(string code, string name) =>
-            new Itm { Name = name, Price = 3, Quantity = 1, Status = Status.Processed, BarCodesObject = new Codes { new Bc { Code = code } } };
+        static Item Item(string code, string name) =>
+            new Item { Name = name, Price = 3, Quantity = 1, Status = Status.Processed, BarCodes = new BarCodes { new BarCode(code) } };
 
         static IRecord FirstRecord(DatabankCL8000EV db) => db.GetFullDocuments(Docs("PR-001"))[0].RecordsObject[0];
 
@@ -24,8 +31,8 @@ namespace Drivers.Tests
             using (new Terminal())
             using (var db = Databank())
             {
-                Assert.Contains("už v databanke", db.ExportItems(new Items { Item("8590001000011", "Pero") }, false)[1].ErrorObject.Text);
-                db.ExportItems(new Items { Item("8590001000011", "Pero cierne") }, true);
+                Assert.Contains("už v databanke", db.ExportItems(new ItemsI { Item("8590001000011", "Pero") }, false)[1].ErrorObject.Text);
+                db.ExportItems(new ItemsI { Item("8590001000011", "Pero cierne") }, true);
                 Assert.Equal("Pero cierne", FirstRecord(db).ItemObject.Name);
             }
         }
@@ -61,7 +68,7 @@ namespace Drivers.Tests
             using (new Terminal())
             using (var db = Databank())
             {
-                var users = db.ExportUsers(new Users { new Usr { UserCode = "2", Name = "Petra", Password = "22" }, new Usr { UserCode = "4", Name = "Bez PIN", Password = "" } });
+                var users = db.ExportUsers(new UsersI { new User { UserCode = "2", Name = "Petra", Password = "22" }, new User { UserCode = "4", Name = "Bez PIN", Password = "" } });
                 Assert.Null(users[0].ErrorObject);
                 Assert.Contains("PIN", users[1].ErrorObject.Text);
                 Assert.Equal("Petra", db.GetDocuments(Docs("PR-002"))[0].UserObject.Name);
@@ -137,11 +144,11 @@ namespace Drivers.Tests
             using (new Terminal())
             using (var db = Databank())
             {
-                var doc = new Doc { Id = "PR-010", DocumentType = DocumentType.Input, Text = "Príjem č.1", UserObject = new Usr { UserCode = "2" },
-                    RecordsObject = new Recs { new Rec { BarCodeObject = new Bc { Code = "8590001000028" }, Quantity = 2, Name = "Zosit A4",
-                        SerialNumbersObject = new Sns { new Sn { SerialNo = "SN-N1" }, new Sn { SerialNo = "SN-N2" } } } } };
+                var doc = new Document { Id = "PR-010", DocumentType = DocumentType.Input, Text = "Príjem č.1", UserObject = new User { UserCode = "2" },
+                    RecordsObject = new RecordsI { new Record { BarCodeObject = new BarCode("8590001000028"), Quantity = 2, Name = "Zosit A4",
+                        SerialNumbersObject = new SerialNumbersI { new SerialNumber("SN-N1"), new SerialNumber("SN-N2") } } } };
                 var changed = Docs("PR-002")[0];
-                var result = db.AddDocuments(new Docs { doc, changed }, true);
+                var result = db.AddDocuments(new DocumentsI { doc, changed }, true);
                 Assert.Null(result[0].ErrorObject);
                 Assert.Contains("urobené zmeny", result[1].ErrorObject.Text);
                 var added = db.GetFullDocuments(Docs("PR-010"))[0];

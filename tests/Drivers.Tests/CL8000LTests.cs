@@ -2,19 +2,18 @@ using System;
 using System.Globalization;
 using System.Linq;
 using System.Threading;
-using BarcObjectModel;
-using CL8000L;
+using Meltetix.Objects;
 using Xunit;
 
 namespace Drivers.Tests
 {
     public class CL8000LTests
     {
-        static DeviceCL8000L Device(string serial = Terminal.ID) =>
-            new DeviceCL8000L(1, 115200, serial) { ObjectCreator = new Creator(), ProgessBar = new Bar() };
+        static CL8000L.DeviceCL8000L Device(string serial = Terminal.ID) =>
+            new CL8000L.DeviceCL8000L(1, 115200, serial) { ObjectCreator = new ObjectCreator(), ProgessBar = new Bar() };
 
-        static Itm Item(string code, string name, decimal price) =>
-            new Itm { Name = name, Price = price, Quantity = 1, BarCodesObject = new Codes { new Bc { Code = code } } };
+        static Item Item(string code, string name, decimal price) =>
+            new Item { Name = name, Price = price, Quantity = 1, BarCodes = new BarCodes { new BarCode(code) } };
 
         [Fact]
         public void ExportItems_AddsRefusesDuplicateAndUpdates()
@@ -24,11 +23,11 @@ namespace Drivers.Tests
             using (new Terminal())
             using (var dev = Device())
             {
-                var items = dev.ExportItems(new Items { Item("8590001000035", "Guma", 0.45m), Item(" ", "Bez kodu", 1) }, false);
+                var items = dev.ExportItems(new ItemsI { Item("8590001000035", "Guma", 0.45m), Item(" ", "Bez kodu", 1) }, false);
                 Assert.Equal(0.45m, dev.CL8000LCommunicator.GetItem("8590001000035").Price);
                 Assert.Contains("nemá vyplnený čiarový kód", items[2].ErrorObject.Text);
-                Assert.Contains("Nepodarilo sa pridať", dev.ExportItems(new Items { Item("8590001000011", "Pero", 3) }, false)[1].ErrorObject.Text);
-                dev.ExportItems(new Items { Item("8590001000011", "Pero cierne", 3) }, true);
+                Assert.Contains("Nepodarilo sa pridať", dev.ExportItems(new ItemsI { Item("8590001000011", "Pero", 3) }, false)[1].ErrorObject.Text);
+                dev.ExportItems(new ItemsI { Item("8590001000011", "Pero cierne", 3) }, true);
                 Assert.Equal("Pero cierne", dev.CL8000LCommunicator.GetItem("8590001000011").Name);
             }
             Thread.CurrentThread.CurrentCulture = culture;
@@ -67,7 +66,7 @@ namespace Drivers.Tests
             using (new Terminal())
             using (var dev = Device())
             {
-                dev.ExportUsers(new Users { new Usr { UserCode = "3", Name = "Eva", Password = "33" } });
+                dev.ExportUsers(new UsersI { new User { UserCode = "3", Name = "Eva", Password = "33" } });
                 Assert.Equal("Eva", dev.CL8000LCommunicator.GetUser(3).UserName);
                 dev.DeleteAllUsers();
                 Assert.Equal(0, dev.CL8000LCommunicator.GetCountUsers());
