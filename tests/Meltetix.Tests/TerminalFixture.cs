@@ -18,9 +18,6 @@ namespace Meltetix.Tests
     public sealed class TerminalFixture : IDisposable
     {
         public static readonly string Root = FindRoot(AppDomain.CurrentDomain.BaseDirectory);
-        // Holds a connection to the X display for the whole run: Xvfb resets when its last client leaves,
-        // and a job started during that reset cannot open the display.
-        private static readonly object Display = System.Windows.Forms.Screen.PrimaryScreen;
         public static readonly string Shim = Run("bash", Q(Root + "/stubs/shim/build.sh"), Root).Trim();
         public string Folder { get; } = Path.Combine(Path.GetTempPath(), "mlt" + Guid.NewGuid().ToString("N"));
         private readonly string pid;
@@ -38,9 +35,7 @@ namespace Meltetix.Tests
             string inFile = Path.Combine(Folder, "Req.xml"), outFile = Path.Combine(Folder, "Ans.xml");
             File.WriteAllText(inFile, request);
             File.Delete(outFile);
-            // Under Mono the progress window's thread now and then keeps the process alive after the answer is written.
-            try { Run("mono", Q(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Meltetix.exe")) + " " + Q("/in:" + inFile) + " " + Q("/out:" + outFile), Folder, Shim); }
-            catch (TimeoutException) when (File.Exists(outFile)) { }
+            Run("mono", Q(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Meltetix.exe")) + " " + Q("/in:" + inFile) + " " + Q("/out:" + outFile), Folder, Shim);
             return XDocument.Load(outFile);
         }
 

@@ -110,9 +110,9 @@ namespace Ixneren.Tools.Windows.Forms
 				if (ShowProgressForm)
 				{
 					// The loop polls up to 7 times at 100 ms, about 0.7 s, for the form thread to
-					// bring the form alive. After that it only logs a warning and carries on.
+					// show the form. After that it only logs a warning and carries on.
 					int i = 0;
-					while (!frmProgress.IsAlive)
+					while (!frmProgress.IsShowed)
 					{
 						i++;
 						System.Threading.Thread.Sleep(100);
