@@ -180,5 +180,27 @@ namespace Drivers.Tests
                 Assert.Equal(new[] { "PR-002", "VY-001" }, db.GetDocumentsList(DocumentType.None).Select(d => d.Id));
             }
         }
+
+        [Fact]
+        public void StopOfProgressWindowCancelsRemainingItemsOfJob()
+        {
+            var progress = Ixneren.Tools.Windows.Forms.InnerProgress2.Progress;
+            Ixneren.Tools.Windows.Forms.InnerProgress2.TextChangedHandler stop = (s, e) => progress.ProgressRequestToClose |= progress.ProgressText.StartsWith("Plním položky");
+            progress.TextChanged += stop;
+            try
+            {
+                using (new Terminal())
+                {
+                    string items = string.Concat(Enumerable.Range(0, 2000).Select(n => "<Item><Name>P" + n + "</Name><BarCodes><BarCode>" + (9000000 + n) + "</BarCode></BarCodes></Item>"));
+                    string answer = new Meltetix.BarcEmbedded().MakeOperation("<Barc xmlns='http://wellarex.com/schemas/Barc/1.4/requestCommands.xsd'><s:Setup xmlns:s='http://wellarex.com/schemas/Barc/1.4/setupDevice.xsd'>"
+                        + "<s:Device><s:Type>CipherLab8000LEV</s:Type><s:RS232 Port='COM1' Speed='115200'/></s:Device></s:Setup><Commands><Command Operation='AddItems'><Items>" + items + "</Items></Command></Commands></Barc>");
+                    Assert.InRange(System.Text.RegularExpressions.Regex.Matches(answer, "Akcia prerušená užívateľom.").Count, 1, 1999);
+                }
+            }
+            finally
+            {
+                progress.TextChanged -= stop;
+            }
+        }
     }
 }

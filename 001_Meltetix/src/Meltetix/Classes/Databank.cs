@@ -34,6 +34,13 @@ namespace Meltetix.Classes
             if (!string.IsNullOrEmpty(backupFile)) device.Backup += WriteBackup;
             // Nedostupné zariadenie ukončí úlohu chybou NoConnect ešte pred príkazmi.
             Driver.TestCommunication();
+            // Ovládač hlási priebeh aj priamo cez InnerProgress2.Progress; Stop sa mu odovzdá aj vtedy.
+            Progress.ValueChanged += OnProgressValue;
+        }
+
+        private void OnProgressValue(object sender, ValueChangedEventArgs e)
+        {
+            ProgessBar.CheckStop(device);
         }
 
         /// <summary>
@@ -132,6 +139,7 @@ namespace Meltetix.Classes
 
         public void EndCommunication()
         {
+            Progress.ValueChanged -= OnProgressValue;
             device.Dispose();
         }
 
