@@ -112,6 +112,25 @@ namespace Meltetix.Tests
             Assert.Equal("Akcia prerušená užívateľom.", Values(Error(a), "Text")[0]);
         }
 
+        [Fact]
+        public void FileJobErrorIsShownAndEnds()
+        {
+            string shown = null;
+            using (var timer = new System.Windows.Forms.Timer { Interval = 300 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    var f = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(x => x.Visible);
+                    if (f == null) return;
+                    shown = f.Text;
+                    f.Close();
+                };
+                timer.Start();
+                Program.Main(new[] { "/in:request.xml" });
+            }
+            Assert.Equal("Meltetix", shown);
+        }
+
         [Theory]
         [InlineData("CipherLab8000LEV", "COM7", "")]
         [InlineData(null, "COM1", "V požadovanom úkone chýba nastavenie.")]

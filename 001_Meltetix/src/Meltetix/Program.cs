@@ -24,7 +24,14 @@ namespace Meltetix
             else if (args.Any(a => a.Equals("/config", StringComparison.OrdinalIgnoreCase)))
                 Application.Run(new frmConfig2(true, ConfigServer.Load()));
             else
-                RunProcess(args);
+                try
+                {
+                    RunProcess(args);
+                }
+                catch (Exception ex)
+                {
+                    GlobalMeltetix.HandleException(ex, true);
+                }
         }
 
         public static void Log(string text)
