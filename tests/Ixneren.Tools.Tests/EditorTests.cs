@@ -126,11 +126,13 @@ namespace Ixneren.Tools.Tests
                 while (root.Parent != null) root = root.Parent;
                 grid.SelectedGridItem = root.GridItems.Cast<GridItem>().SelectMany(c => c.GridItems.Cast<GridItem>()).First(i => i.Label == "Name");
                 Assert.IsType<DefaultPropertyDescriptor>(grid.SelectedGridItem.PropertyDescriptor);
-                // A right-button release on the grid's view window, as X delivers it to the message loop.
+                // A right-button release on the grid's view window, as X delivers it to the message loop;
+                // the view draws the rows, so a real click reaches it (on Mono inside a border control).
+                Control view = grid.Controls.Cast<Control>().SelectMany(c => c.Controls.Cast<Control>().Concat(new[] { c })).First(c => c.GetType().Name == "PropertyGridView");
                 var xplat = typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUI");
                 var msgType = typeof(Form).Assembly.GetType("System.Windows.Forms.Msg");
                 xplat.GetMethod("PostMessage", BindingFlags.Static | BindingFlags.NonPublic, null, new[] { typeof(IntPtr), msgType, typeof(IntPtr), typeof(IntPtr) }, null)
-                    .Invoke(null, new object[] { grid.GetChildAtPoint(new Point(40, 40)).Handle, Enum.ToObject(msgType, 0x0205), IntPtr.Zero, (IntPtr)((60 << 16) | 40) });
+                    .Invoke(null, new object[] { view.Handle, Enum.ToObject(msgType, 0x0205), IntPtr.Zero, (IntPtr)((60 << 16) | 40) });
             });
             Wait(() => shown, "context menu shown");
             f.BeginInvoke(new MethodInvoker(() => { Dismiss(menu); f.Hide(); f.Close(); }));

@@ -45,8 +45,12 @@ namespace Ixneren.Tools.Windows.Forms
             // single time and stops itself.
             t.Stop();
 
+            // The innermost child at the point gets the grid's mouse messages; on Mono it sits in a border control.
+            Control c = this;
+            Point p = new Point(40, 40);
+            for (Control k; (k = c.GetChildAtPoint(p)) != null; c = k) p.Offset(-k.Left, -k.Top);
             // create a message filter class for clicking events
-            System.Windows.Forms.Application.AddMessageFilter(new PropertyGridMessageFilter(this.GetChildAtPoint(new Point(40, 40)), new MouseEventHandler(this.prgProperty_MouseUp)));
+            System.Windows.Forms.Application.AddMessageFilter(new PropertyGridMessageFilter(c, new MouseEventHandler(this.prgProperty_MouseUp)));
 
             this.Refresh();
         }
