@@ -6,6 +6,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using Meltetix.Classes.ServerServices;
+using Meltetix.Database;
 using Meltetix.Objects;
 using Xunit;
 
@@ -98,6 +99,26 @@ namespace Meltetix.Tests
                 Assert.Contains("Server nie je nakonfigurovaný.", barc.BarcException.InnerMessage);
             }
             finally { Stop(server); Directory.Delete(dir, true); }
+        }
+
+        [Fact]
+        public void TestOpenServer_StopsPromptlyEachTime()
+        {
+            string file = Path.GetTempFileName(), old = ConfigServer.FileName;
+            File.WriteAllText(file, "<ConfigServer><Devices/><POSServerIP>127.0.0.1</POSServerIP><POSServerPort>" + FreePort() + "</POSServerPort></ConfigServer>");
+            ConfigServer.FileName = file;
+            try
+            {
+                // as the configuration window's Test button: open and stop at once, several times in a row
+                for (int i = 0; i < 20; i++)
+                {
+                    var sw = Stopwatch.StartNew();
+                    Server.RunServer(false);
+                    Server.CurrentServer.StopServer();
+                    Assert.True(sw.Elapsed.TotalSeconds < 5, "run " + i + " took " + sw.Elapsed);
+                }
+            }
+            finally { File.Delete(file); ConfigServer.FileName = old; }
         }
 
         [Fact]

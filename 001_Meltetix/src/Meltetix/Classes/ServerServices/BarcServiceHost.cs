@@ -39,7 +39,9 @@ namespace Meltetix.Classes.ServerServices
 
         public void Close()
         {
-            host.Close();
+            // Mono's listener loop misses a stop that comes before its thread has started and then waits out the close timeout (1 min)
+            System.Threading.Thread.Sleep(100);
+            host.Close(System.TimeSpan.FromSeconds(1));
         }
     }
 }
