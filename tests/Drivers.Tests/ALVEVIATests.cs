@@ -161,6 +161,16 @@ namespace Drivers.Tests
         }
 
         [Fact]
+        public void Parse_EmptyOrZeroIsNoUserOrItem_SerialNumberFromItsElement()
+        {
+            Assert.Null(ALVEVIA.User.Parse("0"));
+            Assert.Null(ALVEVIA.Item.Parse(""));
+            var sn = (ALVEVIA.SN)new System.Xml.Serialization.XmlSerializer(typeof(ALVEVIA.SN))
+                .Deserialize(new System.IO.StringReader("<SN><SNo>NC1EB0C10000008</SNo><Error>Doklad je len na vyúčtovanie</Error></SN>"));
+            Assert.Equal("NC1EB0C10000008", ALVEVIA.SN.ConvertToModel(sn, new ObjectCreator()).SerialNo);
+        }
+
+        [Fact]
         public void Login_RefusesOtherSerialNumber()
         {
             using (new Terminal())

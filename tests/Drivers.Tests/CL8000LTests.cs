@@ -82,6 +82,13 @@ namespace Drivers.Tests
         }
 
         [Fact]
+        public void Parse_EmptyOrZeroIsNoItemOrUser()
+        {
+            Assert.Null(CL8000L.Item.Parse("0"));
+            Assert.Null(CL8000L.User.Parse(""));
+        }
+
+        [Fact]
         public void CloseRequest_StopsImportAfterFirstRecord()
         {
             using (new Terminal())

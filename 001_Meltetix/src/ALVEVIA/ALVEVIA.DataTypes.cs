@@ -61,6 +61,8 @@ Text.ConvertNationalToBasic(UserName).PadRight(16).Substring(0, 16) +
         }
         public static User Parse(string user)
         {
+            // An empty or "0" record means no user.
+            if (user == "" | user.Trim() == "0") return null;
             User u = new User();
             Parse(user, u);
             return u;
@@ -68,8 +70,7 @@ Text.ConvertNationalToBasic(UserName).PadRight(16).Substring(0, 16) +
         public static void Parse(string user, User u)
         {
             // Assigning null to u only changes the local parameter, so an empty or "0" record
-            // leaves the caller's object unchanged. User.Parse(string) still returns a User with
-            // null fields.
+            // leaves the caller's object unchanged; User.Parse(string) returns null for it.
             if (user == "" | user.Trim() == "0")
                 u = null;
             else
@@ -252,6 +253,8 @@ Text.ConvertNationalToBasic(UserName).PadRight(16).Substring(0, 16) +
         }
         public static Item Parse(string text)
         {
+            // An empty or "0" record means no item.
+            if (text == "" | text.Trim() == "0") return null;
             Item item = new Item();
             Parse(text, item);
             return item;
@@ -259,7 +262,8 @@ Text.ConvertNationalToBasic(UserName).PadRight(16).Substring(0, 16) +
         public static void Parse(string text, Item item)
         {
             // Setting item to null only affects the local parameter. An empty or "0" text leaves
-            // the item with its defaults, and null text throws at Trim.
+            // the item with its defaults (Item.Parse(string) returns null for it), and null text
+            // throws at Trim.
             if (text == "" | text.Trim() == "0")
                 item = null;
             else

@@ -489,9 +489,8 @@ namespace ALVEVIA
       {       
         Documents documentList = null;
         
-        // The count passes documentType.ToString() without the None mapping used on the next
-        // lines. With None, the progress maximum comes from the filter "None" rather than "".
-        this.ProgressSet(this.cl8000EV.GetCountDocuments(documentType.ToString()), "Načítanie dokladov...");
+        // None is mapped to the empty filter, as for the list below.
+        this.ProgressSet(this.cl8000EV.GetCountDocuments(documentType == DocumentType.None ? "" : documentType.ToString()), "Načítanie dokladov...");
 
         if (documentType == DocumentType.None)
           documentList = this.cl8000EV.GetDocumentsList("");
@@ -701,6 +700,8 @@ namespace ALVEVIA
             this.CheckCloseRequest(); //kontrola prerusenia uzivatelom
 
             this.ProgressValue = ++progValue;
+            // A null entry has nothing to delete and nowhere to keep an error.
+            if (doc == null) continue;
             Document document = new Document();
             try
             {

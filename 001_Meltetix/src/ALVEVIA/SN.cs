@@ -14,7 +14,7 @@ namespace ALVEVIA
     public class SN
     {
         private string serialNo;
-        [XmlText]
+        [XmlElement("SNo")]
         public string SerialNo
         {
             get { return this.serialNo; }

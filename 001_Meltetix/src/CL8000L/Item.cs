@@ -110,6 +110,8 @@ namespace CL8000L
 
         public static Item Parse(string text)
         {
+            // An empty string or "0" means no item.
+            if (text == "" || text.Trim() == "0") return null;
             Item newItem = new Item();
             Parse(text, newItem);
             return newItem;

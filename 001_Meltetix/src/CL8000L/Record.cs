@@ -29,8 +29,12 @@ namespace CL8000L
             quantity = Decimal.Parse(qtyStr);
             userId = @record.Substring(codeLength+6, 1).Trim();
             IFormatProvider ifpro = new CultureInfo("sk-SK");
-            // The timestamp has no year, so ParseExact fills in the current year.
-            dateTime = DateTime.ParseExact(@record.Substring(codeLength + 7, 8), "MMddHHmm", ifpro);
+            // The timestamp has no year: it is read in the leap year 2000, so 29 February parses,
+            // and moved to this year, or to the year before when this year would put it more than
+            // a day ahead of now or has no 29 February.
+            DateTime stamp = DateTime.ParseExact("2000" + @record.Substring(codeLength + 7, 8), "yyyyMMddHHmm", ifpro);
+            dateTime = stamp.AddYears(DateTime.Now.Year - 2000);
+            if (dateTime > DateTime.Now.AddDays(1) || dateTime.Day != stamp.Day) dateTime = stamp.AddYears(DateTime.Now.Year - 2001);
         }
 
         string code;

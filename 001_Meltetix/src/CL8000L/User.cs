@@ -61,9 +61,9 @@ namespace CL8000L
             set
             {
                 userPin = value;
-                // PINs shorter than 4 are space-padded. Longer ones are kept as they are, which
-                // would lengthen GetString.
+                // PINs are padded or cut to exactly 4 chars, as GetString's layout needs.
                 if (userPin.Length <= 4) userPin = userPin.PadRight(4, ' ');
+                if (userPin.Length > 4) userPin = userPin.Remove(4);
             }
         }
 
@@ -79,6 +79,8 @@ namespace CL8000L
         }
         public static User Parse(string user)
         {
+            // An empty string or "0" means no user.
+            if (user == "" || user.Trim() == "0") return null;
             User newUser = new User();
             Parse(user, newUser);
             return newUser;
@@ -87,7 +89,7 @@ namespace CL8000L
         public static void Parse(string user, User u)
         {
             // For an empty string or "0", the assignment only changes the local parameter, so the
-            // target keeps its prior fields.
+            // target keeps its prior fields; User.Parse(string) returns null for it.
             if (user == "" || user.Trim() == "0")
             {
                 u = null;

@@ -569,8 +569,8 @@ namespace Meltetix.Forms
                 }
 
                 // A controller is created on each refresh, so the state shown is always freshly
-                // read from the system.
-                var existingService = new ServiceController(serviceName);
+                // read from the system, and it is disposed after the switch.
+                using (var existingService = new ServiceController(serviceName))
                 // Reading Status queries the service controller and can throw, for example on
                 // access or a vanished service. The catch below then shows an unknown state
                 // instead of failing the form.
@@ -730,7 +730,9 @@ namespace Meltetix.Forms
                 // picked up on the next refresh.
                 if (!this.existService.HasValue || !this.existService.Value)
                 {
-                    this.existService =  ServiceController.GetServices().Any(x => x.ServiceName == "MeltetixServer");
+                    var services = ServiceController.GetServices();
+                    this.existService = services.Any(x => x.ServiceName == "MeltetixServer");
+                    foreach (var service in services) service.Dispose();
                 }
                 return this.existService.Value;
             }

@@ -158,7 +158,7 @@ namespace Meltetix.Objects
 		internal static void ChangePrefix(System.Xml.XmlNode node, string prefix)
 		{
 			// Vstúpi do detí.
-			foreach (System.Xml.XmlNode n in node.ChildNodes) ChangePrefix(n);
+			foreach (System.Xml.XmlNode n in node.ChildNodes) ChangePrefix(n, prefix);
 
 			// Zmena prefixu aktuálneho Node.
 			node.Prefix = prefix;
