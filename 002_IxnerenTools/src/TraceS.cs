@@ -315,12 +315,12 @@ namespace Ixneren.Tools
                     try
                     {
                         // In change mode the size is set to the recommended value regardless of
-                        // the current size.
+                        // the current size. A read-only check reports a log smaller than minSizeKB.
                         if (tryChangeIfDoesNot)
                             currEventName.MaximumKilobytes = recommendedSizeKB.Value;
                         else
                         {
-                            if (currEventName.OverflowAction == OverflowAction.OverwriteAsNeeded)
+                            if (minSizeKB.HasValue && currEventName.MaximumKilobytes < minSizeKB.Value)
                             {
                                 res = invalidSettingMsg;
                                 if (writeInfoThroughEventStream)
@@ -334,7 +334,7 @@ namespace Ixneren.Tools
                             }
                         }
                     }
-                    catch (Exception ex)
+                    catch (Exception ex) when (!(ex is EventLogControlOverflowException))
                     {
                         res = String.Format("EventLog (Zobrazovač udalostí) '{0}' - nepodarilo sa správne nastaviť maximálnu veľkosť logu na {1}KB. Odporúčame Vám nastaviť maximálnu veľkosť logu ručne.", eventLogName, recommendedSizeKB);
                         if (writeInfoThroughEventStream)
@@ -393,8 +393,8 @@ namespace Ixneren.Tools
                         }
                     }
 
-                    // Overflow action already OverwriteAsNeeded: nothing to report.
-                    return "";
+                    // Overflow action already OverwriteAsNeeded: only a size failure above is reported.
+                    return res;
                 }
 
                 // Reached only when no log has the requested name.

@@ -22,6 +22,9 @@ namespace Ixneren.Tools.Tests
             Assert.NotEqual(enc, aes.Encrypt(Text, key, null));
             Assert.Equal(Text, aes.Decrypt(enc, key, iv));
             Assert.Equal(Text, aes.Decrypt(aes.Encrypt(Text, key, ""), key, null));
+            aes.DataInOutBase64 = false; // the data as code-page text; key and vector stay what Encrypt reads
+            key = aes.GenerateKey(); iv = aes.GenerateInitializeVector();
+            Assert.Equal(Text, aes.Decrypt(aes.Encrypt(Text, key, iv), key, iv));
         }
 
         [Fact]

@@ -99,6 +99,9 @@ namespace Ixneren.Tools.Tests
                 string body = Encoding.UTF8.GetString(Convert.FromBase64String(mail.Substring(mail.IndexOf("\r\n\r\n") + 4)));
                 Assert.StartsWith("Zariadenie COM3 neodpoveda\nId = 0", body);
                 Assert.Contains("TraceInfo", body);
+                File.Delete(Directory.GetFiles(dir, "*.eml").Single());
+                Source("LibTestsMail", l).TraceEvent(TraceEventType.Warning, 5, "Sklad {0} je prazdny", 7);
+                Assert.Contains("Subject: [LT] Warning Sklad 7 je prazdny", File.ReadAllText(Directory.GetFiles(dir, "*.eml").Single()));
             }
             finally { smtp.Kill(); smtp.WaitForExit(); }
         }

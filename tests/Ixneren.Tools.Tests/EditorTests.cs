@@ -119,6 +119,7 @@ namespace Ixneren.Tools.Tests
             th.Start();
             var f = WaitForm(x => x.Text == "grid");
             Thread.Sleep(500);
+            Control view = null;
             On(f, _ =>
             {
                 var grid = (Ixneren.Tools.Windows.Forms.PropertyGrid)d.PropertyGrid;
@@ -128,7 +129,7 @@ namespace Ixneren.Tools.Tests
                 Assert.IsType<DefaultPropertyDescriptor>(grid.SelectedGridItem.PropertyDescriptor);
                 // A right-button release on the grid's view window, as X delivers it to the message loop;
                 // the view draws the rows, so a real click reaches it (on Mono inside a border control).
-                Control view = grid.Controls.Cast<Control>().SelectMany(c => c.Controls.Cast<Control>().Concat(new[] { c })).First(c => c.GetType().Name == "PropertyGridView");
+                view = grid.Controls.Cast<Control>().SelectMany(c => c.Controls.Cast<Control>().Concat(new[] { c })).First(c => c.GetType().Name == "PropertyGridView");
                 var xplat = typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUI");
                 var msgType = typeof(Form).Assembly.GetType("System.Windows.Forms.Msg");
                 xplat.GetMethod("PostMessage", BindingFlags.Static | BindingFlags.NonPublic, null, new[] { typeof(IntPtr), msgType, typeof(IntPtr), typeof(IntPtr) }, null)
@@ -137,6 +138,19 @@ namespace Ixneren.Tools.Tests
             Wait(() => shown, "context menu shown");
             f.BeginInvoke(new MethodInvoker(() => { Dismiss(menu); f.Hide(); f.Close(); }));
             Wait(() => !f.Visible, "grid form closed");
+
+            // Once the grid is gone, its message filter lets messages pass without an error.
+            Wait(() => view.IsDisposed, "grid disposed");
+            var filter = ((System.Collections.IList)typeof(Application).GetField("message_filters", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))
+                .Cast<IMessageFilter>().Single(x => x.GetType().GetField("Control")?.GetValue(x) == view);
+            var log = new System.IO.StringWriter();
+            var trace = TraceS.Trace;
+            TraceS.Trace = new TraceS("LibTestsGrid") { Switch = { Level = System.Diagnostics.SourceLevels.All } };
+            TraceS.Trace.Listeners.Add(new System.Diagnostics.TextWriterTraceListener(log));
+            var m = Message.Create(IntPtr.Zero, 0x0202, IntPtr.Zero, IntPtr.Zero);
+            filter.PreFilterMessage(ref m);
+            TraceS.Trace = trace;
+            Assert.Equal("", log.ToString());
         }
 
         [Fact]
@@ -163,6 +177,7 @@ namespace Ixneren.Tools.Tests
             Assert.True(d.Heslo.VerifiPassword("nove1"));
             Assert.True(PasswordValue.VerifiPassword("nove1", d.Heslo.Password));
             Assert.False(d.Heslo.VerifiPassword("stare"));
+            Assert.NotEqual(d.Heslo.CryptPassword("čaj"), d.Heslo.CryptPassword("caj"));
         }
 
         [Theory]

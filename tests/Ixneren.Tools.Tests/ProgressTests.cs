@@ -1,4 +1,6 @@
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using Ixneren.Tools.Windows.Forms;
 using Xunit;
@@ -34,6 +36,14 @@ namespace Ixneren.Tools.Tests
             p.StopProgress();
             Assert.False(f.IsDisposed);
             p.InnerProgressStop();
+            p.InnerProgressStart(3, 5, "Doklady");
+            p.ProgressMaximum = 3;
+            p.InnerProgressStart(0, 1, "Záznamy");
+            p.ProgressMaximum = 2;
+            p.InnerProgressStop(); // back in "Doklady", whose steps start at the outer 3
+            p.ProgressValue = 0;
+            Assert.Equal(300000, p.ProgressValue);
+            p.InnerProgressStop();
             p.ProgressValue = 4;
             Assert.Equal(400000, p.ProgressValue);
             Wait(() => f.Text == "40% Priebehu", "title shows the percentage");
@@ -44,6 +54,21 @@ namespace Ixneren.Tools.Tests
             p.StopProgress();
             Wait(() => f.IsDisposed, "progress closed");
             Assert.False(p.ProgressRequestToClose);
+        }
+
+        [Fact]
+        public void InnerProgress2_EventsReachHandlers()
+        {
+            var p = InnerProgress2.Progress.GetNewProgress();
+            int n = 0;
+            p.LogAdded += (s, e) => Interlocked.Increment(ref n);
+            Parallel.For(0, 4, t => { for (int i = 0; i < 20000; i++) p.OnLogAdded(new InnerProgress2.LogAddedEventArgs { InnerProgress = p }); });
+            Wait(() => n == 80000, "every event raised from four threads delivered");
+
+            var q = InnerProgress2.Progress.GetNewProgress();
+            q.RunEventsInSameThread = true;
+            q.ReadRequestToClose += (s, e) => true;
+            Assert.Throws<ProgressCloseException>(() => q.CheckReguestToCloseAndThrowException());
         }
 
         [Fact]

@@ -96,6 +96,7 @@ namespace Ixneren.Tools.Tests
             Assert.Null(clone[1]);
             Assert.NotSame(list[0], clone[0]);
             Assert.Equal("B", clone[2].Code);
+            Assert.Equal(new List<int> { 1, 2 }, CloningConverting.CreateDeepClone(new List<int> { 1, 2 }));
 
             var copy = (Part)list[0].Clone();
             CloningConverting.CreateDeepClone(copy);

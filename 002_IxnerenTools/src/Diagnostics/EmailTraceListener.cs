@@ -121,7 +121,7 @@ namespace Ixneren.Tools.Diagnostics
 
         public override void TraceEvent(TraceEventCache eventCache, string source, TraceEventType eventType, int id, string format, params object[] args)
         {
-            SendMail(eventCache, source, eventType, "Udalosť: " + eventType.ToString(), id, args);
+            SendMail(eventCache, source, eventType, args == null ? format : String.Format(format, args), id, args);
         }
 
         public override void TraceEvent(TraceEventCache eventCache, string source, TraceEventType eventType, int id, string message)
@@ -168,8 +168,8 @@ namespace Ixneren.Tools.Diagnostics
             }
             else if (o != null && o.Length != 0)
             {                
-                subject += o[0].ToString();
-                msg += o[0].ToString();
+                subject += o[0];
+                msg += o[0];
             }
             msg += "\nId = " + id;
             msg += "\n\n";
@@ -257,8 +257,9 @@ namespace Ixneren.Tools.Diagnostics
                 // SmtpClient takes host, port and credentials from the application configuration;
                 // any failure in building or sending the mail is swallowed so tracing never throws
                 // into the caller.
-                SmtpClient mc = new SmtpClient();
-                mc.Send(mmsg);
+                using (SmtpClient mc = new SmtpClient())
+                using (mmsg)
+                    mc.Send(mmsg);
                 this.Flush();
             }
             catch (Exception)

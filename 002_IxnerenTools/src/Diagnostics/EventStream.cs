@@ -172,8 +172,8 @@ namespace Ixneren.Tools.Diagnostics
         #endregion
         #region ExistSource
         /// <summary>
-        /// Keeps ExistSources in step with the log. A positive check is added again on every call,
-        /// so the list can hold duplicates. A query error, such as missing rights, counts as not
+        /// Keeps ExistSources in step with the log. A positive check adds the source once, so a
+        /// single Remove forgets it. A query error, such as missing rights, counts as not
         /// existing and is only traced.
         /// </summary>
         public bool ExistSource(string source)
@@ -181,8 +181,8 @@ namespace Ixneren.Tools.Diagnostics
             try
             {
                 bool b = EventLog.SourceExists(source);
-                if (b) EventStream.ExistSources.Add(source);
-                else EventStream.ExistSources.Remove(source);
+                if (b && !EventStream.ExistSources.Contains(source)) EventStream.ExistSources.Add(source);
+                else if (!b) EventStream.ExistSources.Remove(source);
                 return b;
             }
             catch (Exception ex)
@@ -254,8 +254,7 @@ namespace Ixneren.Tools.Diagnostics
         { ThrowEx(ex, true); }
         /// <summary>
         /// The exception is traced before it is stored as EmbeddedException and optionally
-        /// rethrown. Rethrowing with "throw embeddedException" resets the stack trace of the
-        /// original exception.
+        /// rethrown with the stack trace of the original exception.
         /// </summary>
         internal static void ThrowEx(Exception ex, bool throwEx)
         {
@@ -263,7 +262,7 @@ namespace Ixneren.Tools.Diagnostics
             { WriteEx(ex); }
             catch (Exception) { }
             embeddedException = ex;
-            if (throwEx) throw embeddedException;
+            if (throwEx) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(embeddedException).Throw();
         }
         private static void WriteEx(Exception ex)
         {

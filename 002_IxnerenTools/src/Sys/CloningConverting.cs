@@ -45,12 +45,14 @@ namespace Ixneren.Tools.Sys
                             continue;
                         }
 
-                        // Items that do not implement ICloneable are not added, so the copy can be
-                        // shorter than the source. A failing item is traced and the loop goes on.
+                        // Items that do not implement ICloneable are added as they are, like the
+                        // properties below. A failing item is traced and the loop goes on.
                         if (item.GetType().GetInterface(typeof(ICloneable).FullName) != null)
                         {
                             (obj as IList).Add((item as ICloneable).Clone());
                         }
+                        else
+                            (obj as IList).Add(item);
                     }
                     catch (Exception ex)
                     {

@@ -53,12 +53,15 @@ namespace Ixneren.Tools.Xml
         {
             StreamReader sr;
             XmlReader r;
-            return GetXslCompiledTransform(xslFilePath, out sr, out r);
+            XslCompiledTransform xslt = GetXslCompiledTransform(xslFilePath, out sr, out r);
+            r.Close();
+            sr.Close();
+            return xslt;
         }
 
         /// <summary>
-        /// The readers are returned open, and the caller must close them. The overload above
-        /// discards them without closing.
+        /// The readers are returned open, and the caller must close them; the overload above closes
+        /// them. A stylesheet that fails to load closes them before the error goes on.
         /// </summary>
         public static XslCompiledTransform GetXslCompiledTransform(string xslFilePath, out StreamReader sr, out XmlReader r)
         {
@@ -67,7 +70,16 @@ namespace Ixneren.Tools.Xml
             r = XmlReader.Create(sr);
             // Stylesheets may use document() and embedded script blocks.
             XsltSettings settings = new XsltSettings(true/*enableDocumentFunction*/, true/*enableScript*/);
-            xslt.Load(r, settings, new XmlUrlResolver());
+            try
+            {
+                xslt.Load(r, settings, new XmlUrlResolver());
+            }
+            catch
+            {
+                r.Close();
+                sr.Close();
+                throw;
+            }
             return xslt;
         }
 

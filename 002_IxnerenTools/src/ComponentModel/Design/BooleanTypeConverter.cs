@@ -65,7 +65,7 @@ namespace Ixneren.Tools.ComponentModel.Design
 			else if (value.ToString() == falseStr)
 				return false;
 			else
-				return false;
+				return base.ConvertFrom(context, culture, value);
 		}
 
 		public override bool IsValid(ITypeDescriptorContext context, object value)

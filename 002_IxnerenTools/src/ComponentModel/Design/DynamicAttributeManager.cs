@@ -30,6 +30,8 @@ namespace Ixneren.Tools.ComponentModel.Design
 			PropertyInfo[] pi = owner.GetType().GetProperties();
 			foreach (PropertyInfo p in pi)
 			{
+				// An indexer or a write-only property has no single value to keep.
+				if (!p.CanRead || p.GetIndexParameters().Length > 0) continue;
 				object val = p.GetValue(owner, null);
 				SetAttribute(DynamicAttributeType.DefaultValueAttribute, p, val);
 			}
@@ -180,6 +182,7 @@ namespace Ixneren.Tools.ComponentModel.Design
 
 		#region Private class PropertyAttributeValues
 
+		[Serializable]
 		private class PropertyAttributeValues
 		{
 			PropertyInfo prop;
@@ -253,6 +256,7 @@ namespace Ixneren.Tools.ComponentModel.Design
 				return false;
 			}
 
+			[Serializable]
 			private class AttributeValues
 			{
 				private DynamicAttributeType attributeType;

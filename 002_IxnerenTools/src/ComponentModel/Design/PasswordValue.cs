@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Windows.Forms;
@@ -112,7 +113,9 @@ namespace Ixneren.Tools.ComponentModel.Design
             #region vrati zasofrovane heslo
 
             byte[] array=new byte[password.Length];
-            array=Array.ConvertAll<char,byte>(password.ToCharArray(), new Converter<char,byte>(Convert.ToByte));
+            // A char up to U+00FF is one byte, as the stored hashes were made; one above it gives its
+            // two bytes, high first.
+            array=password.SelectMany(c => c > 255 ? new[] { (byte)(c >> 8), (byte)c } : new[] { (byte)c }).ToArray();
 
             SHA1Managed sha=new SHA1Managed();
             char[] sourceArray=Array.ConvertAll<byte,char>(sha.ComputeHash(array),new Converter<byte,char>(Convert.ToChar));

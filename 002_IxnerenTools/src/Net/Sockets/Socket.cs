@@ -53,6 +53,7 @@ namespace Ixneren.Tools.Net.Sockets
             }
             catch (SocketException)
             {
+                throw;
             }
         }
 

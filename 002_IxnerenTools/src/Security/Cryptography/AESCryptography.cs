@@ -62,23 +62,23 @@ namespace Ixneren.Tools.Security.Cryptography
 		}
 
 		/// <summary>
-		/// Vygeneruje Key
+		/// Vygeneruje Key v base64, ako ho čítajú Encrypt a Decrypt
 		/// </summary>
 		public string GenerateKey()
 		{
 			Rijndael rijndael = CreateCrypto();
 			rijndael.GenerateKey();
-			return DataInOutBase64 ? Convert.ToBase64String(rijndael.Key) : System.Text.Encoding.GetEncoding(DefaultCodePage).GetString(rijndael.Key);
+			return Convert.ToBase64String(rijndael.Key);
 		}
 
 		/// <summary>
-		/// Vygeneruje IV
+		/// Vygeneruje IV v base64, ako ho čítajú Encrypt a Decrypt
 		/// </summary>
 		public string GenerateInitializeVector()
 		{
 			Rijndael rijndael = CreateCrypto();
 			rijndael.GenerateIV();
-			return DataInOutBase64 ? Convert.ToBase64String(rijndael.IV) : System.Text.Encoding.GetEncoding(DefaultCodePage).GetString(rijndael.IV);
+			return Convert.ToBase64String(rijndael.IV);
 		}
 
 		/// <summary>

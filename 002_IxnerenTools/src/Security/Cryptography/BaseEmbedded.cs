@@ -31,7 +31,7 @@ namespace Ixneren.Tools.Security.Cryptography {
 		internal static void ThrowEx(Exception ex, bool throwEx) {
 			//Odchyti akykolvek exception a vrati ho na vstup
 			if (ex != null) {
-				if (!(ex.Message.IndexOf(MesssageTag) < 0)) {
+				if (!(ex.Message.IndexOf(MesssageTag) < 0) && ex.Message.IndexOf(MesssageTag, ex.Message.IndexOf(MesssageTag) + MesssageTag.Length) >= 0) {
 					ex = new Exception(ex.Message.Substring(ex.Message.IndexOf(MesssageTag) + MesssageTag.Length,
 							ex.Message.IndexOf(MesssageTag, ex.Message.IndexOf(MesssageTag) + MesssageTag.Length) - ex.Message.IndexOf(MesssageTag) - MesssageTag.Length), ex);
 				}

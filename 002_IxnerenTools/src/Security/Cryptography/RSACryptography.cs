@@ -65,10 +65,10 @@ namespace Ixneren.Tools.Security.Cryptography{
 			try {
 				CspParameters CspParams = new CspParameters();
 				CspParams.KeyContainerName = CSPKeyContainerName;
-				RSACryptoServiceProvider rsa = UserCSPContainer ? new RSACryptoServiceProvider(CspParams) : new RSACryptoServiceProvider();
-
-				rsa.FromXmlString(privateOrPublicXmlKey);
-				return rsa.Encrypt(data, false);
+				using (RSACryptoServiceProvider rsa = UserCSPContainer ? new RSACryptoServiceProvider(CspParams) : new RSACryptoServiceProvider()) {
+					rsa.FromXmlString(privateOrPublicXmlKey);
+					return rsa.Encrypt(data, false);
+				}
 			}
 			catch (Exception ex) {
 				ThrowEx(ex);
@@ -106,10 +106,10 @@ namespace Ixneren.Tools.Security.Cryptography{
 			try {
 				CspParameters CspParams = new CspParameters();
 				CspParams.KeyContainerName = CSPKeyContainerName;
-				RSACryptoServiceProvider rsa = UserCSPContainer ? new RSACryptoServiceProvider(CspParams) : new RSACryptoServiceProvider();
-
-				rsa.FromXmlString(privateXmlKey);
-				return rsa.Decrypt(data, false);
+				using (RSACryptoServiceProvider rsa = UserCSPContainer ? new RSACryptoServiceProvider(CspParams) : new RSACryptoServiceProvider()) {
+					rsa.FromXmlString(privateXmlKey);
+					return rsa.Decrypt(data, false);
+				}
 			}
 			catch (Exception ex) {
 				ThrowEx(ex);

@@ -59,8 +59,8 @@ namespace Ixneren.Tools.Security.Cryptography {
 				// Save the document.
 				doc.Save(signedFileName);
 			}
-			catch (Exception ex) {
-				throw ex;
+			catch (Exception) {
+				throw;
 			}
 		}
 
@@ -85,8 +85,8 @@ namespace Ixneren.Tools.Security.Cryptography {
 
 				return doc.InnerXml;
 			}
-			catch (Exception ex) {
-				throw ex;
+			catch (Exception) {
+				throw;
 			}
 		}
 
@@ -113,12 +113,12 @@ namespace Ixneren.Tools.Security.Cryptography {
 			//Vytvorenie noveho RSA key
 			CspParameters CspParams = new CspParameters();
 			CspParams.KeyContainerName = cspContainerKeyName;
-			RSACryptoServiceProvider rsa = UserCSPContainer ? new RSACryptoServiceProvider(CspParams) : new RSACryptoServiceProvider();
+			using (RSACryptoServiceProvider rsa = UserCSPContainer ? new RSACryptoServiceProvider(CspParams) : new RSACryptoServiceProvider()) {
+				//Vlozi vstupny key
+				rsa.FromXmlString(privateXmlKey);
 
-			//Vlozi vstupny key
-			rsa.FromXmlString(privateXmlKey);
-
-			SignXml(doc, rsa);
+				SignXml(doc, rsa);
+			}
 		}
 
 		/// <summary>
@@ -193,8 +193,8 @@ namespace Ixneren.Tools.Security.Cryptography {
 				bool retVal = VerifyXml(doc, cspContainerKeyName, publicOrPrivateKeyXml, throwEx);
 				return retVal;
 			}
-			catch (Exception ex) {
-				throw ex;
+			catch (Exception) {
+				throw;
 			}
 		}
 
@@ -227,8 +227,8 @@ namespace Ixneren.Tools.Security.Cryptography {
 				bool retVal = VerifyXml(doc, publicOrPrivateKeyXml, throwEx);
 				return retVal;
 			}
-			catch (Exception ex) {
-				throw ex;
+			catch (Exception) {
+				throw;
 			}
 		}
 
@@ -251,12 +251,12 @@ namespace Ixneren.Tools.Security.Cryptography {
 			//Vytvorenie noveho RSA key
 			CspParameters CspParams = new CspParameters();
 			CspParams.KeyContainerName = cspContainerKeyName;
-			RSACryptoServiceProvider rsa = UserCSPContainer ? new RSACryptoServiceProvider(CspParams) : new RSACryptoServiceProvider();
-			
-			//Vlozi vstupny key
-			rsa.FromXmlString(publicOrPrivateKeyXml);
-			
-			return VerifyXml(doc, rsa, throwEx);
+			using (RSACryptoServiceProvider rsa = UserCSPContainer ? new RSACryptoServiceProvider(CspParams) : new RSACryptoServiceProvider()) {
+				//Vlozi vstupny key
+				rsa.FromXmlString(publicOrPrivateKeyXml);
+
+				return VerifyXml(doc, rsa, throwEx);
+			}
 		}
 
 		/// <summary>

@@ -81,15 +81,16 @@ namespace Ixneren.Tools.Windows.Forms
 
                 this.Remove(innerProgress);
 
-                // Restores the parent's scale so that GetValue maps into the parent's range again.
-                segment = innerProgress2.Segment;
+                // Restores the parent's scale, which the removed level was added with, so that
+                // GetValue maps into the parent's range again.
+                segment = innerProgress.Segment;
                 this.StartInnerNo = GetStartInnerNo();
             }
         }
 
         /// <summary>
-        /// Sums each level's StartNo scaled by its own Segment to rebuild the absolute offset after
-        /// a level is popped. The result is truncated to int.
+        /// Sums each level's StartNo scaled by its Segment, the parent's scale that the level was
+        /// added with, to rebuild the absolute offset. The result is truncated to int.
         /// </summary>
         private int GetStartInnerNo()
         {
@@ -131,10 +132,9 @@ namespace Ixneren.Tools.Windows.Forms
                 {
                     throw new Exception("Nepovolené nastavenie maximálnej hodnoty progress-baru na nulu. Počet vnorení: " + this.Count); ;
                 }
-                // Moves the absolute start forward by this level's StartNo in parent units. It
-                // must run before segment is overwritten below, because it uses the parent's
-                // segment.
-                this.StartInnerNo = (int)(innerProgressValue.StartNo * this.segment) + this.StartInnerNo;
+                // The absolute start is rebuilt from each level's StartNo in parent units, so a
+                // second maximum for the same level does not add its start again.
+                this.StartInnerNo = GetStartInnerNo();
 
                 if (innerProgressValue.EndNo == innerProgressValue.StartNo)
                 {
@@ -144,9 +144,9 @@ namespace Ixneren.Tools.Windows.Forms
                 // The new level's logical span, already scaled by the parent's segment, is split
                 // into max steps. Example: parent segment 1, StartNo 200000, EndNo 400000, max 50
                 // gives segment 4000, so sub-step 10 maps to 40000 plus the offset.
-                segment = ((decimal)(innerProgressValue.EndNo - innerProgressValue.StartNo) * this.segment) / (decimal)max;
+                // The level keeps the parent's segment that its StartNo and EndNo are stored in.
+                segment = ((decimal)(innerProgressValue.EndNo - innerProgressValue.StartNo) * innerProgressValue.Segment) / (decimal)max;
 
-                innerProgressValue.Segment = segment;
                 innerProgressValue.Maximum = max;
                 // MaxValue is taken from the first call only, while it still equals the initial
                 // MaximumProgressValue. Later calls keep it.
@@ -271,6 +271,7 @@ namespace Ixneren.Tools.Windows.Forms
                     return;
                 }
                 frmProgress.Close();
+                RequestClose -= new EventHandler(Progress_RequestClose);
 
                 if (abortThread)
                 {
@@ -297,7 +298,7 @@ namespace Ixneren.Tools.Windows.Forms
         {
             try
             {
-                // This instance handler is added on every show and never removed.
+                // This instance handler is added on every show and removed by StopProgress.
                 RequestClose += new EventHandler(Progress_RequestClose);
                 if (frmProgress.IsDisposed)
                     frmProgress = new InnerProgressForm();

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Concurrent;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
@@ -20,6 +21,7 @@ namespace Ixneren.Tools.Windows.Forms
 		private Thread thr;
 		private bool progressRequestToClose;
 		public Thread thr2;
+		private readonly object thr2Lock = new object();
 
 		#endregion
 
@@ -91,7 +93,7 @@ namespace Ixneren.Tools.Windows.Forms
 			{
 
 				// Leftover queued events from a previous run are dropped before this run starts.
-				ProrgressThreadDataQueue.Clear();
+				ProrgressThreadDataQueue = new ConcurrentQueue<ProrgressThreadData>();
 				ShowProgressForm = showProgressForm;
 				// Showing is skipped only when the form is both alive and already showed.
 				// Otherwise a new form thread is started.
@@ -489,10 +491,11 @@ namespace Ixneren.Tools.Windows.Forms
 
 		/// <summary>
 		/// A new worker starts only when thr2 is null. Otherwise the running worker is expected to
-		/// pick the item up in its loop.
+		/// pick the item up in its loop; the check runs under the lock that the worker takes to end.
 		/// </summary>
 		public void RunProgressThreadEvent()
 		{
+			lock (thr2Lock)
 			if (thr2 == null)
 			{
 				thr2 = new Thread(new ThreadStart(this.DoProgressThreadEvent));
@@ -501,15 +504,16 @@ namespace Ixneren.Tools.Windows.Forms
 		}
 
 		/// <summary>
-		/// Created lazily, so every access goes through the property and never sees null.
+		/// Created with the instance, so threads raising their first events share one queue; the
+		/// property still never returns null.
 		/// </summary>
-		private Queue<ProrgressThreadData> prorgressThreadDataQueue = null;
-		private Queue<ProrgressThreadData> ProrgressThreadDataQueue
+		private ConcurrentQueue<ProrgressThreadData> prorgressThreadDataQueue = new ConcurrentQueue<ProrgressThreadData>();
+		private ConcurrentQueue<ProrgressThreadData> ProrgressThreadDataQueue
 		{
 			get
 			{
 				if (this.prorgressThreadDataQueue == null)
-					prorgressThreadDataQueue = new Queue<ProrgressThreadData>();
+					prorgressThreadDataQueue = new ConcurrentQueue<ProrgressThreadData>();
 				return prorgressThreadDataQueue;
 			}
 			set { prorgressThreadDataQueue = value; }
@@ -571,15 +575,15 @@ namespace Ixneren.Tools.Windows.Forms
 				{
 					try
 					{
-						ProrgressThreadData data = this.ProrgressThreadDataQueue.Dequeue();
+						this.ProrgressThreadDataQueue.TryDequeue(out ProrgressThreadData data);
 						while (true)
 						{
 							if (this.ProrgressThreadDataQueue.Count == 0)
 								break;
 							// Merging only looks at the next item, so Value, Text, Value raises
 							// all three events. The order of different event kinds is kept.
-							if (this.ProrgressThreadDataQueue.Peek().Type == data.Type && mergingTypes.Contains(data.Type))
-								data = this.ProrgressThreadDataQueue.Dequeue();
+							if (this.ProrgressThreadDataQueue.TryPeek(out ProrgressThreadData next) && next.Type == data.Type && mergingTypes.Contains(data.Type))
+								this.ProrgressThreadDataQueue.TryDequeue(out data);
 							else break;
 						}
 						switch (data.Type)
@@ -631,11 +635,15 @@ namespace Ixneren.Tools.Windows.Forms
 			}
 			finally
 			{
-				// Clearing thr2 lets the next RunProgressThreadEvent start a fresh worker. The
-				// queue is read and written from several threads without a lock. An item enqueued
-				// after the loop's last Count check but before this line stays queued until the
-				// next event is raised.
-				this.thr2 = null;
+				// Clearing thr2 lets the next RunProgressThreadEvent start a fresh worker. An item
+				// enqueued after the loop's last Count check found thr2 still set, so a new worker
+				// is started for it here.
+				lock (thr2Lock)
+				{
+					this.thr2 = null;
+					if (this.ProrgressThreadDataQueue.Count > 0)
+						RunProgressThreadEvent();
+				}
 			}
 		}
 
@@ -825,7 +833,7 @@ namespace Ixneren.Tools.Windows.Forms
 					ProrgressThreadDataQueue.Enqueue(new ProrgressThreadData() { ReadRequestToCloseEventArgs = e });
 					RunProgressThreadEvent();
 				}
-				else ReadRequestToClose(this, e);
+				else this.ProgressRequestToClose = ReadRequestToClose(this, e);
 		}
 		public event ReadRequestToCloseHandler ReadRequestToClose;
 		#endregion

@@ -129,8 +129,8 @@ namespace Ixneren.Tools.Windows.Forms
                 {
                     TCSG = (
                         (this.Control != null) &&
-                        (m.HWnd == this.Control.Handle) &&
                         (!this.Control.IsDisposed) &&
+                        (m.HWnd == this.Control.Handle) &&
                         (this.MouseUp != null)
                     );
                 }

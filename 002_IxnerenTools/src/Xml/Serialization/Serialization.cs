@@ -49,11 +49,13 @@ namespace Ixneren.Tools.Xml.Serialization
             // A missing file yields null, not an exception.
             if (!file.Exists) return null;
             object deserialized;
-            StreamReader reader = new StreamReader(path);
             XmlSerializer deserializer = new XmlSerializer(type);
             deserializer.UnreferencedObject += new UnreferencedObjectEventHandler(deserializer_UnreferencedObject);
             XmlReaderSettings settings = new XmlReaderSettings();
             settings.IgnoreWhitespace = true;
+            // The file is opened once the serializer exists, so a type that cannot be serialized
+            // leaves it closed.
+            StreamReader reader = new StreamReader(path);
             XmlReader r = XmlReader.Create(reader, settings);
             try
             {
