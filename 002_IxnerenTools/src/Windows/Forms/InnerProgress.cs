@@ -14,7 +14,7 @@ namespace Ixneren.Tools.Windows.Forms
 
         private bool locked = false;
         private int startInnerNo = 0;
-        private int maxValue = 1000000;
+        private int maxValue = MaximumProgressValue;
         private decimal segment = 1;
 
         public InnerProgressValueCollection(string sourceTest)
@@ -197,11 +197,11 @@ namespace Ixneren.Tools.Windows.Forms
             get { return requestCloseByLoad; }
             set { requestCloseByLoad = value; }
         }
-        private InnerProgressValueCollection innnerProgressValueCollection = new InnerProgressValueCollection("InnerProgress - init property");
+        private InnerProgressValueCollection innerProgressValueCollection = new InnerProgressValueCollection("InnerProgress - init property");
         internal InnerProgressValueCollection InnerProgressValueCollection
         {
-            get { return innnerProgressValueCollection; }
-            set { innnerProgressValueCollection = value; }
+            get { return innerProgressValueCollection; }
+            set { innerProgressValueCollection = value; }
         }
 
         /// <summary>

@@ -93,7 +93,7 @@ namespace Ixneren.Tools.Windows.Forms
 			{
 
 				// Leftover queued events from a previous run are dropped before this run starts.
-				ProrgressThreadDataQueue = new ConcurrentQueue<ProrgressThreadData>();
+				ProgressThreadDataQueue = new ConcurrentQueue<ProgressThreadData>();
 				ShowProgressForm = showProgressForm;
 				// Showing is skipped only when the form is both alive and already showed.
 				// Otherwise a new form thread is started.
@@ -148,7 +148,7 @@ namespace Ixneren.Tools.Windows.Forms
 			if (StartProgressEvent != null)
 				if (!this.RunEventsInSameThread)
 				{
-					ProrgressThreadDataQueue.Enqueue(new ProrgressThreadData() { StartProgressEventArgs = e });
+					ProgressThreadDataQueue.Enqueue(new ProgressThreadData() { StartProgressEventArgs = e });
 					RunProgressThreadEvent();
 				}
 				else StartProgressEvent(this, e);
@@ -169,7 +169,7 @@ namespace Ixneren.Tools.Windows.Forms
 			if (StopProgressEvent != null)
 				if (!this.RunEventsInSameThread)
 				{
-					ProrgressThreadDataQueue.Enqueue(new ProrgressThreadData() { StopProgressEventArgs = e });
+					ProgressThreadDataQueue.Enqueue(new ProgressThreadData() { StopProgressEventArgs = e });
 					RunProgressThreadEvent();
 				}
 				else StopProgressEvent(this, e);
@@ -280,11 +280,11 @@ namespace Ixneren.Tools.Windows.Forms
 			get { return requestCloseByLoad; }
 			set { requestCloseByLoad = value; }
 		}
-		private InnerProgressValueCollection innnerProgressValueCollection = new InnerProgressValueCollection("InnerProgress2 - init property");
+		private InnerProgressValueCollection innerProgressValueCollection = new InnerProgressValueCollection("InnerProgress2 - init property");
 		internal InnerProgressValueCollection InnerProgressValueCollection
 		{
-			get { return innnerProgressValueCollection; }
-			set { innnerProgressValueCollection = value; }
+			get { return innerProgressValueCollection; }
+			set { innerProgressValueCollection = value; }
 		}
 		/// <summary>
 		/// Opens a nested sub-range from startNo to endNo inside the current range. Each call must
@@ -393,7 +393,7 @@ namespace Ixneren.Tools.Windows.Forms
 						// The requested value goes to the collection, which maps ProgressValue
 						// into that scale. The form therefore always gets 1000000, not the
 						// caller's number.
-						progressMaximum = 1000000;
+						progressMaximum = InnerProgressValueCollection.MaximumProgressValue;
 						this.InnerProgressValueCollection.SetMaxValue(value);
 						InnerProgressForm2.TraceS.TraceInformation("AfterSetProgressMaximum, IPVC: {0}, max:{1},IPVCMax:{2}", new object[] { this.InnerProgressValueCollection.Count, value, this.InnerProgressValueCollection.MaxValue });
 					}
@@ -420,7 +420,7 @@ namespace Ixneren.Tools.Windows.Forms
 			if (MaximumChanged != null)
 				if (!this.RunEventsInSameThread)
 				{
-					ProrgressThreadDataQueue.Enqueue(new ProrgressThreadData() { MaximumChangedEventArgs = e });
+					ProgressThreadDataQueue.Enqueue(new ProgressThreadData() { MaximumChangedEventArgs = e });
 					RunProgressThreadEvent();
 				}
 				else MaximumChanged(this, e);
@@ -482,7 +482,7 @@ namespace Ixneren.Tools.Windows.Forms
 			if (ValueChanged != null)
 				if (!this.RunEventsInSameThread)
 				{
-					ProrgressThreadDataQueue.Enqueue(new ProrgressThreadData() { ValueChangedEventArgs = e });
+					ProgressThreadDataQueue.Enqueue(new ProgressThreadData() { ValueChangedEventArgs = e });
 					RunProgressThreadEvent();
 				}
 				else ValueChanged(this, e);
@@ -507,22 +507,22 @@ namespace Ixneren.Tools.Windows.Forms
 		/// Created with the instance, so threads raising their first events share one queue; the
 		/// property still never returns null.
 		/// </summary>
-		private ConcurrentQueue<ProrgressThreadData> prorgressThreadDataQueue = new ConcurrentQueue<ProrgressThreadData>();
-		private ConcurrentQueue<ProrgressThreadData> ProrgressThreadDataQueue
+		private ConcurrentQueue<ProgressThreadData> progressThreadDataQueue = new ConcurrentQueue<ProgressThreadData>();
+		private ConcurrentQueue<ProgressThreadData> ProgressThreadDataQueue
 		{
 			get
 			{
-				if (this.prorgressThreadDataQueue == null)
-					prorgressThreadDataQueue = new ConcurrentQueue<ProrgressThreadData>();
-				return prorgressThreadDataQueue;
+				if (this.progressThreadDataQueue == null)
+					progressThreadDataQueue = new ConcurrentQueue<ProgressThreadData>();
+				return progressThreadDataQueue;
 			}
-			set { prorgressThreadDataQueue = value; }
+			set { progressThreadDataQueue = value; }
 		}
-		private enum ProrgressThreadDataType
+		private enum ProgressThreadDataType
 		{
 			None, LogAdded, MaximumChanged, ProgressRefresh, TextChanged, ValueChanged, InfiniteChanged, StopProgress, StartProgress, ReadRequestToClose
 		}
-		private class ProrgressThreadData
+		private class ProgressThreadData
 		{
 			public LogAddedEventArgs LogAddedEventArgs { get; set; }
 			public MaximumChangedEventArgs MaximumChangedEventArgs { get; set; }
@@ -539,19 +539,19 @@ namespace Ixneren.Tools.Windows.Forms
 			/// non-null one in this order decides the type. An item with none set becomes None and
 			/// the switch ignores it.
 			/// </summary>
-			public ProrgressThreadDataType Type
+			public ProgressThreadDataType Type
 			{
 				get
 				{
-					return (this.LogAddedEventArgs != null ? ProrgressThreadDataType.LogAdded :
-					(this.MaximumChangedEventArgs != null ? ProrgressThreadDataType.MaximumChanged :
-					(this.ProgressRefreshEventArgs != null ? ProrgressThreadDataType.ProgressRefresh :
-					(this.TextChangedEventArgs != null ? ProrgressThreadDataType.TextChanged :
-					(this.ValueChangedEventArgs != null ? ProrgressThreadDataType.ValueChanged :
-					(this.InfiniteChangedEventArgs != null ? ProrgressThreadDataType.InfiniteChanged :
-					(this.StopProgressEventArgs != null?ProrgressThreadDataType.StopProgress:
-					(this.StartProgressEventArgs != null ? ProrgressThreadDataType.StartProgress :
-					(this.ReadRequestToCloseEventArgs != null ? ProrgressThreadDataType.ReadRequestToClose : ProrgressThreadDataType.None)))))))));
+					return (this.LogAddedEventArgs != null ? ProgressThreadDataType.LogAdded :
+					(this.MaximumChangedEventArgs != null ? ProgressThreadDataType.MaximumChanged :
+					(this.ProgressRefreshEventArgs != null ? ProgressThreadDataType.ProgressRefresh :
+					(this.TextChangedEventArgs != null ? ProgressThreadDataType.TextChanged :
+					(this.ValueChangedEventArgs != null ? ProgressThreadDataType.ValueChanged :
+					(this.InfiniteChangedEventArgs != null ? ProgressThreadDataType.InfiniteChanged :
+					(this.StopProgressEventArgs != null?ProgressThreadDataType.StopProgress:
+					(this.StartProgressEventArgs != null ? ProgressThreadDataType.StartProgress :
+					(this.ReadRequestToCloseEventArgs != null ? ProgressThreadDataType.ReadRequestToClose : ProgressThreadDataType.None)))))))));
 				}
 			}
 
@@ -570,57 +570,57 @@ namespace Ixneren.Tools.Windows.Forms
 				// Only these four types merge, because each handler reads the current state from
 				// InnerProgress, so the newest entry is enough. LogAdded carries its own NewLog
 				// text and is never merged, so no log line is dropped.
-				List<ProrgressThreadDataType> mergingTypes = new List<ProrgressThreadDataType>() { ProrgressThreadDataType.MaximumChanged, ProrgressThreadDataType.ProgressRefresh, ProrgressThreadDataType.TextChanged, ProrgressThreadDataType.ValueChanged };//Číta to do poziadavku len posledne.
-				while (this.ProrgressThreadDataQueue.Count > 0)
+				List<ProgressThreadDataType> mergingTypes = new List<ProgressThreadDataType>() { ProgressThreadDataType.MaximumChanged, ProgressThreadDataType.ProgressRefresh, ProgressThreadDataType.TextChanged, ProgressThreadDataType.ValueChanged };//Číta to do poziadavku len posledne.
+				while (this.ProgressThreadDataQueue.Count > 0)
 				{
 					try
 					{
-						this.ProrgressThreadDataQueue.TryDequeue(out ProrgressThreadData data);
+						this.ProgressThreadDataQueue.TryDequeue(out ProgressThreadData data);
 						while (true)
 						{
-							if (this.ProrgressThreadDataQueue.Count == 0)
+							if (this.ProgressThreadDataQueue.Count == 0)
 								break;
 							// Merging only looks at the next item, so Value, Text, Value raises
 							// all three events. The order of different event kinds is kept.
-							if (this.ProrgressThreadDataQueue.TryPeek(out ProrgressThreadData next) && next.Type == data.Type && mergingTypes.Contains(data.Type))
-								this.ProrgressThreadDataQueue.TryDequeue(out data);
+							if (this.ProgressThreadDataQueue.TryPeek(out ProgressThreadData next) && next.Type == data.Type && mergingTypes.Contains(data.Type))
+								this.ProgressThreadDataQueue.TryDequeue(out data);
 							else break;
 						}
 						switch (data.Type)
 						{
-							case ProrgressThreadDataType.LogAdded:
+							case ProgressThreadDataType.LogAdded:
 								if (this.LogAdded != null)
 									this.LogAdded(this, data.LogAddedEventArgs);
 								break;
-							case ProrgressThreadDataType.MaximumChanged:
+							case ProgressThreadDataType.MaximumChanged:
 								if (this.MaximumChanged != null)
 									this.MaximumChanged(this, data.MaximumChangedEventArgs);
 								break;
-							case ProrgressThreadDataType.ProgressRefresh:
+							case ProgressThreadDataType.ProgressRefresh:
 								if (this.ProgressRefresh != null)
 									this.ProgressRefresh(this, data.ProgressRefreshEventArgs);
 								break;
-							case ProrgressThreadDataType.TextChanged:
+							case ProgressThreadDataType.TextChanged:
 								if (this.TextChanged != null)
 									this.TextChanged(this, data.TextChangedEventArgs);
 								break;
-							case ProrgressThreadDataType.ValueChanged:
+							case ProgressThreadDataType.ValueChanged:
 								if (this.ValueChanged != null)
 									this.ValueChanged(this, data.ValueChangedEventArgs);
 								break;
-							case ProrgressThreadDataType.InfiniteChanged:
+							case ProgressThreadDataType.InfiniteChanged:
 								if (this.InfiniteChanged != null)
 									this.InfiniteChanged(this, data.InfiniteChangedEventArgs);
 								break;
-							case ProrgressThreadDataType.ReadRequestToClose :
+							case ProgressThreadDataType.ReadRequestToClose :
 								if (this.ReadRequestToClose != null)
 									this.ProgressRequestToClose = this.ReadRequestToClose(this, data.ReadRequestToCloseEventArgs);
 								break;
-							case ProrgressThreadDataType.StartProgress :
+							case ProgressThreadDataType.StartProgress :
 								if (this.StartProgressEvent != null)
 									StartProgressEvent(this, data.StartProgressEventArgs);
 								break;
-							case ProrgressThreadDataType.StopProgress :
+							case ProgressThreadDataType.StopProgress :
 								if (this.StopProgressEvent != null)
 									StopProgressEvent(this, data.StopProgressEventArgs);
 								break;
@@ -641,7 +641,7 @@ namespace Ixneren.Tools.Windows.Forms
 				lock (thr2Lock)
 				{
 					this.thr2 = null;
-					if (this.ProrgressThreadDataQueue.Count > 0)
+					if (this.ProgressThreadDataQueue.Count > 0)
 						RunProgressThreadEvent();
 				}
 			}
@@ -692,7 +692,7 @@ namespace Ixneren.Tools.Windows.Forms
 			if (TextChanged != null)
 				if (!this.RunEventsInSameThread)
 				{
-					ProrgressThreadDataQueue.Enqueue(new ProrgressThreadData() { TextChangedEventArgs = e });
+					ProgressThreadDataQueue.Enqueue(new ProgressThreadData() { TextChangedEventArgs = e });
 					RunProgressThreadEvent();
 				}
 				else TextChanged(this, e);
@@ -729,7 +729,7 @@ namespace Ixneren.Tools.Windows.Forms
 			if (ProgressRefresh != null)
 				if (!this.RunEventsInSameThread)
 				{
-					ProrgressThreadDataQueue.Enqueue(new ProrgressThreadData() { ProgressRefreshEventArgs = e });
+					ProgressThreadDataQueue.Enqueue(new ProgressThreadData() { ProgressRefreshEventArgs = e });
 					RunProgressThreadEvent();
 				}
 				else ProgressRefresh(this, e);
@@ -774,7 +774,7 @@ namespace Ixneren.Tools.Windows.Forms
 			if (InfiniteChanged != null)
 				if (!this.RunEventsInSameThread)
 				{
-					ProrgressThreadDataQueue.Enqueue(new ProrgressThreadData() { InfiniteChangedEventArgs = e });
+					ProgressThreadDataQueue.Enqueue(new ProgressThreadData() { InfiniteChangedEventArgs = e });
 					RunProgressThreadEvent();
 				}
 				else InfiniteChanged(this, e);
@@ -811,7 +811,7 @@ namespace Ixneren.Tools.Windows.Forms
 			if (LogAdded != null)
 				if (!this.RunEventsInSameThread)
 				{
-					ProrgressThreadDataQueue.Enqueue(new ProrgressThreadData() { LogAddedEventArgs = e });
+					ProgressThreadDataQueue.Enqueue(new ProgressThreadData() { LogAddedEventArgs = e });
 					RunProgressThreadEvent();
 				}
 				else LogAdded(this, e);
@@ -830,7 +830,7 @@ namespace Ixneren.Tools.Windows.Forms
 			if (ReadRequestToClose != null)
 				if ((!this.RunReadRequestToCloseEventInSameThread) && (!this.RunEventsInSameThread))
 				{
-					ProrgressThreadDataQueue.Enqueue(new ProrgressThreadData() { ReadRequestToCloseEventArgs = e });
+					ProgressThreadDataQueue.Enqueue(new ProgressThreadData() { ReadRequestToCloseEventArgs = e });
 					RunProgressThreadEvent();
 				}
 				else this.ProgressRequestToClose = ReadRequestToClose(this, e);

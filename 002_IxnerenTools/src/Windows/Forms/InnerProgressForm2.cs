@@ -27,7 +27,7 @@ namespace Ixneren.Tools.Windows.Forms
         static TraceS traceS = Ixneren.Tools.TraceS.GetTrace(ProgressTraceSourceName);
         private Label lblText;
         private Label lblCounter;
-        private ProgressBar prgPrograss;
+        private ProgressBar prgProgress;
         private Button btnStop;
         private TextBox txtLog;
         private Button btnLog;
@@ -207,10 +207,10 @@ namespace Ixneren.Tools.Windows.Forms
                 {
                     if (IsAlive == false)
                         return;
-                    prgPrograss.Maximum = max;
+                    prgProgress.Maximum = max;
                     // The counter shows only with a nonzero maximum and a visible bar, so it stays
                     // hidden in infinite mode.
-                    lblCounter.Visible = (max != 0 && prgPrograss.Visible);
+                    lblCounter.Visible = (max != 0 && prgProgress.Visible);
                     this.Refresh();
                 }
                 else
@@ -245,38 +245,35 @@ namespace Ixneren.Tools.Windows.Forms
                     // A null collection resets the bar, counter and title to zero.
                     if (innerProgresses != null)
                     {
-                        int val = newVal;
                         // ProgressBar.Value throws ArgumentOutOfRangeException outside
                         // Minimum..Maximum. The exception is traced below, and the counter and
                         // title then keep their old text.
-                        prgPrograss.Value = val;
+                        prgProgress.Value = newVal;
 
-                        // This treats val as parts per million of MaxValue: MaxValue / (1,000,000
-                        // / val) = MaxValue * val / 1,000,000. For example, val 250000 with
-                        // MaxValue 80 gives 20, shown as "20 / 80". A zero val is handled apart so
-                        // the division by val is skipped.
-                        double valx = (val == 0 ? 0 : (innerProgresses.MaxValue) / (1000000d / val));
+                        // This treats newVal as parts per million of MaxValue: MaxValue / (1,000,000
+                        // / newVal) = MaxValue * newVal / 1,000,000. For example, 250000 with
+                        // MaxValue 80 gives 20, shown as "20 / 80". A zero newVal is handled apart so
+                        // the division by it is skipped.
+                        double counterValue = (newVal == 0 ? 0 : innerProgresses.MaxValue / ((double)InnerProgressValueCollection.MaximumProgressValue / newVal));
 
-                        TraceS.TraceInformation("Before2ProgressValue: IPVC:{0},val:{1},IPVCMax:{2}", innerProgresses.Count, val, innerProgresses.MaxValue);
+                        TraceS.TraceInformation("Before2ProgressValue: IPVC:{0},val:{1},IPVCMax:{2}", innerProgresses.Count, newVal, innerProgresses.MaxValue);
 
-                        string valc = $"{(int)valx} / {innerProgresses.MaxValue}";
+                        string counterText = $"{(int)counterValue} / {innerProgresses.MaxValue}";
 
-                        string formTitle = "";
                         // A zero Maximum would divide by zero, so the title is left unchanged.
                         // Decimal keeps the fraction until the cast truncates it, e.g. 250000 /
                         // 1000000 * 100 = 25%.
-                        if (prgPrograss.Maximum != 0)
+                        if (prgProgress.Maximum != 0)
                         {
-                            formTitle = $"{(int)((decimal)val / (decimal)prgPrograss.Maximum * 100)}% Priebehu";
-                            Text = formTitle;
+                            Text = $"{(int)((decimal)newVal / prgProgress.Maximum * 100)}% Priebehu";
                         }
-                        lblCounter.Text = valc;
+                        lblCounter.Text = counterText;
 
-                        TraceS.TraceInformation("AfterProgressValue: IPVC:{0},val:{1},text:{2},IPVCMax:{3}", innerProgresses.Count, val, valc, innerProgresses.MaxValue);
+                        TraceS.TraceInformation("AfterProgressValue: IPVC:{0},val:{1},text:{2},IPVCMax:{3}", innerProgresses.Count, newVal, counterText, innerProgresses.MaxValue);
                     }
                     else
                     {
-                        prgPrograss.Value = 0;
+                        prgProgress.Value = 0;
                         lblCounter.Text = "0 / 0";
                         Text = "0% Priebehu";
                     }
@@ -344,7 +341,7 @@ namespace Ixneren.Tools.Windows.Forms
                 if (InvokeRequired == false)
                 {
                     TraceS.TraceInformation("SetInfinite: {0}", infinite);
-                    prgPrograss.Visible = !infinite;
+                    prgProgress.Visible = !infinite;
                     lblCounter.Visible = !infinite;
                     picInfinite.Image = infinite ? Properties.Resources.progress : null;
                     picInfinite.Visible = infinite;
@@ -485,7 +482,7 @@ namespace Ixneren.Tools.Windows.Forms
         private void InitializeComponent()
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(InnerProgressForm2));
-            this.prgPrograss = new System.Windows.Forms.ProgressBar();
+            this.prgProgress = new System.Windows.Forms.ProgressBar();
             this.lblText = new System.Windows.Forms.Label();
             this.lblCounter = new System.Windows.Forms.Label();
             this.btnStop = new System.Windows.Forms.Button();
@@ -495,18 +492,18 @@ namespace Ixneren.Tools.Windows.Forms
             ((System.ComponentModel.ISupportInitialize)(this.picInfinite)).BeginInit();
             this.SuspendLayout();
             // 
-            // prgPrograss
+            // prgProgress
             // 
-            this.prgPrograss.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
+            this.prgProgress.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
             | System.Windows.Forms.AnchorStyles.Right));
-            this.prgPrograss.BackColor = System.Drawing.SystemColors.Control;
-            this.prgPrograss.ForeColor = System.Drawing.Color.Black;
-            this.prgPrograss.Location = new System.Drawing.Point(3, 46);
-            this.prgPrograss.Name = "prgPrograss";
-            this.prgPrograss.Size = new System.Drawing.Size(345, 23);
-            this.prgPrograss.Step = 1;
-            this.prgPrograss.Style = System.Windows.Forms.ProgressBarStyle.Continuous;
-            this.prgPrograss.TabIndex = 2;
+            this.prgProgress.BackColor = System.Drawing.SystemColors.Control;
+            this.prgProgress.ForeColor = System.Drawing.Color.Black;
+            this.prgProgress.Location = new System.Drawing.Point(3, 46);
+            this.prgProgress.Name = "prgProgress";
+            this.prgProgress.Size = new System.Drawing.Size(345, 23);
+            this.prgProgress.Step = 1;
+            this.prgProgress.Style = System.Windows.Forms.ProgressBarStyle.Continuous;
+            this.prgProgress.TabIndex = 2;
             // 
             // lblText
             // 
@@ -589,7 +586,7 @@ namespace Ixneren.Tools.Windows.Forms
             this.Controls.Add(this.btnStop);
             this.Controls.Add(this.lblCounter);
             this.Controls.Add(this.lblText);
-            this.Controls.Add(this.prgPrograss);
+            this.Controls.Add(this.prgProgress);
             this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
             this.MaximizeBox = false;
             this.Name = "InnerProgressForm2";

@@ -7,7 +7,7 @@ namespace Ixneren.Tools.Windows.Forms
 {
     public class PropertyGrid : System.Windows.Forms.PropertyGrid
     {
-        Timer t;
+        Timer filterTimer;
         PropertySort lastPropertySort;
 
         public PropertyGrid()
@@ -15,16 +15,16 @@ namespace Ixneren.Tools.Windows.Forms
         {
             this.PropertySortChanged += new EventHandler(PropertyGrid_PropertySortChanged);
             this.SelectedObjectsChanged += new EventHandler(PropertyGrid_SelectedObjectsChanged);
-            t = new Timer();
-            t.Interval = 100;
+            filterTimer = new Timer();
+            filterTimer.Interval = 100;
             // Character set 238 is passed to the font as given.
             this.Font = new Font("Arial", 8.25F, FontStyle.Regular,GraphicsUnit.Point, ((byte)(238)));
             this.PropertySort = System.Windows.Forms.PropertySort.Categorized;
             // lastPropertySort holds the sort order fixed in the constructor.
             lastPropertySort = this.PropertySort;
             this.Enter += new EventHandler(PropertyGrid_Enter);
-            t.Tick += new EventHandler(t_Tick);
-            t.Start();
+            filterTimer.Tick += new EventHandler(filterTimer_Tick);
+            filterTimer.Start();
 
             this.MouseRightClick += new MouseRightClickHandler(PropertyGrid_MouseRightClick);
         }
@@ -39,18 +39,18 @@ namespace Ixneren.Tools.Windows.Forms
         }
 
 
-        void t_Tick(object sender, EventArgs e)
+        void filterTimer_Tick(object sender, EventArgs e)
         {
             // The filter must be added once, after the child controls exist, so the timer fires a
             // single time and stops itself.
-            t.Stop();
+            filterTimer.Stop();
 
             // The innermost child at the point gets the grid's mouse messages; on Mono it sits in a border control.
             Control c = this;
             Point p = new Point(40, 40);
             for (Control k; (k = c.GetChildAtPoint(p)) != null; c = k) p.Offset(-k.Left, -k.Top);
             // create a message filter class for clicking events
-            System.Windows.Forms.Application.AddMessageFilter(new PropertyGridMessageFilter(c, new MouseEventHandler(this.prgProperty_MouseUp)));
+            System.Windows.Forms.Application.AddMessageFilter(new PropertyGridMessageFilter(c, new MouseEventHandler(this.MessageFilter_MouseUp)));
 
             this.Refresh();
         }
@@ -62,7 +62,7 @@ namespace Ixneren.Tools.Windows.Forms
 
 
         public event MouseEventHandler MouseUp;
-        void prgProperty_MouseUp(object sender, MouseEventArgs e)
+        void MessageFilter_MouseUp(object sender, MouseEventArgs e)
         {
             if (MouseUp != null)
                 MouseUp(sender, e);
@@ -124,10 +124,10 @@ namespace Ixneren.Tools.Windows.Forms
 
             public bool PreFilterMessage(ref Message m)
             {
-                bool TCSG = false;
+                bool isWatchedControlMessage = false;
                 try
                 {
-                    TCSG = (
+                    isWatchedControlMessage = (
                         (this.Control != null) &&
                         (!this.Control.IsDisposed) &&
                         (m.HWnd == this.Control.Handle) &&
@@ -139,7 +139,7 @@ namespace Ixneren.Tools.Windows.Forms
                     TraceS.Trace.TraceData(TraceEventType.Error, 0, ex);
                     InnerProgressForm.TraceS.TraceData(TraceEventType.Error, 0, ex);
                 }
-                if (TCSG == true)
+                if (isWatchedControlMessage == true)
                 {
                     MouseButtons oMButton = MouseButtons.None;
                     switch (m.Msg)
@@ -159,7 +159,7 @@ namespace Ixneren.Tools.Windows.Forms
                         // raise MouseUp Event
                         this.MouseUp(this.Control, meaCloneArgs);
                     }
-                } //if TCSG
+                }
                 // Returning false lets every message reach its window as usual; the filter only
                 // observes.
                 return false;
