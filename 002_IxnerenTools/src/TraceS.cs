@@ -411,7 +411,7 @@ namespace Ixneren.Tools
             {
                 // Catching this type first keeps exceptions thrown on purpose above from being
                 // reported a second time by the general handler below.
-                throw new EventLogControlOverflowException(ex.Message, (Exception)ex);
+                throw new EventLogControlOverflowException(ex.Message, ex);
             }
             catch (Exception ex)
             {

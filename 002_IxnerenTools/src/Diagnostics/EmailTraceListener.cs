@@ -232,9 +232,8 @@ namespace Ixneren.Tools.Diagnostics
                 MailMessage mmsg = new MailMessage();
                 mmsg.Priority = this._MailPriority;
                 mmsg.From = new MailAddress(this._FromAddress);
-                // The split result is not used; recipients are added by turning ';' into ',',
-                // which MailAddressCollection.Add accepts as a list separator.
-                string[] toAddressArr = this._ToAddress.Split(new char[] { EmailSeparator }, StringSplitOptions.RemoveEmptyEntries);
+                // Recipients are added by turning ';' into ',', which MailAddressCollection.Add
+                // accepts as a list separator.
                 mmsg.To.Add(this._ToAddress.Replace(EmailSeparator, ','));
                 msg += "\n\nČas: " + DateTime.Now.ToString("dd.MM.yyyy HH:mm:ss.ffffff");
                 try
@@ -264,7 +263,6 @@ namespace Ixneren.Tools.Diagnostics
             }
             catch (Exception)
             {
-                string x = "CHYBA";
             }
         }
         private string GetAllObjectProperties(object o)

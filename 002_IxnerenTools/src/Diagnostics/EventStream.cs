@@ -180,10 +180,10 @@ namespace Ixneren.Tools.Diagnostics
         {
             try
             {
-                bool b = EventLog.SourceExists(source);
-                if (b && !EventStream.ExistSources.Contains(source)) EventStream.ExistSources.Add(source);
-                else if (!b) EventStream.ExistSources.Remove(source);
-                return b;
+                bool exists = EventLog.SourceExists(source);
+                if (exists && !EventStream.ExistSources.Contains(source)) EventStream.ExistSources.Add(source);
+                else if (!exists) EventStream.ExistSources.Remove(source);
+                return exists;
             }
             catch (Exception ex)
             {

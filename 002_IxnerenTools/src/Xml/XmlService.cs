@@ -13,10 +13,10 @@ namespace Ixneren.Tools.Xml
         /// Reports the given encoding instead of StringWriter's default UTF-16, so an XML
         /// declaration written by a transform names that encoding.
         /// </summary>
-        private class MyStringWriter : StringWriter
+        private class EncodingStringWriter : StringWriter
         {
             private Encoding _enc;
-            public MyStringWriter(Encoding newEncoding)
+            public EncodingStringWriter(Encoding newEncoding)
             {
                 _enc = newEncoding;
             }
@@ -139,11 +139,9 @@ namespace Ixneren.Tools.Xml
 
         public static string XslTransformDocument(XmlDocument doc, XslCompiledTransform xsl, XsltArgumentList args)
         {
-            MemoryStream ms = new MemoryStream();
-            MyStringWriter sw = new MyStringWriter(Encoding.UTF8);
+            EncodingStringWriter sw = new EncodingStringWriter(Encoding.UTF8);
             xsl.Transform(doc, args, sw);
-            string text = sw.GetStringBuilder().ToString();
-            return text;
+            return sw.GetStringBuilder().ToString();
         }
 
         #endregion

@@ -74,7 +74,7 @@ namespace Ixneren.Tools.ComponentModel.Design
 				if (s == description)
 					return e;
 			}
-			return (Enum)null;
+			return null;
 		}
 		public static string GetDescription(Enum value)
 		{

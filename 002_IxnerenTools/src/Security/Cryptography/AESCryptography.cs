@@ -155,12 +155,12 @@ namespace Ixneren.Tools.Security.Cryptography
 				cstream.FlushFinalBlock();
 				byte[] outputData = mstream.ToArray();
 
-				string sendecryptedData = System.Text.Encoding.GetEncoding(DefaultCodePage).GetString(outputData);
+				string decryptedData = System.Text.Encoding.GetEncoding(DefaultCodePage).GetString(outputData);
 
 				mstream.Close();
 				cstream.Close();
 
-				return sendecryptedData;
+				return decryptedData;
 
 			}
 			catch (Exception ex) {

@@ -39,7 +39,7 @@ namespace Ixneren.Tools.Security.Cryptography {
 			try {
 				WriteEx(ex);
 			}
-			catch (Exception e1) {
+			catch (Exception) {
 			}
 			throw ex;
 		}

@@ -39,8 +39,7 @@ namespace Ixneren.Tools.Xml.Serialization
             xmlNamespaces.Add("xsd", "http://www.w3.org/2001/XMLSchema");
             if (xmlNamespaces != null)
                 serializer.Serialize(w, o, xmlNamespaces);
-            string res = w.GetStringBuilder().ToString();
-            return res;
+            return w.GetStringBuilder().ToString();
         }
 
         public static object Deserialize(string path, Type type)
@@ -111,15 +110,13 @@ namespace Ixneren.Tools.Xml.Serialization
 
         static void deserializer_UnreferencedObject(object sender, UnreferencedObjectEventArgs e)
         {
-            string s = "";
         }
 
         public static object DeserializeFromString(string xml, Type type)
         {
             XmlSerializer deserializer = new XmlSerializer(type);
             XmlReader r = XmlReader.Create(new StringReader(xml));
-            object res = deserializer.Deserialize(r);
-            return res;
+            return deserializer.Deserialize(r);
         }
 
         public static object DeserializeFromString(string xml, Type type, bool throwEx, object defaultValue)
