@@ -90,16 +90,14 @@ namespace CL8000L
         /// <returns>Converted item as a string</returns>
         public string GetString()
         {
-            string returnString = "";
             // The layout is code (13 or 64), quantity 6, price 7, name 32, info 32, attribute 1,
             // giving 91 or 142 chars. Numbers that are too long are cut from the right.
-            returnString = Code + //13-64 
+            return Code + //13-64 
                             quantity.ToString().Replace(CL8000LCommunicator.BarcDecSepar, CL8000LCommunicator.CL8000DecSepar).PadLeft(6).Substring(0, 6) + // 6-6
                             price.ToString().Replace(CL8000LCommunicator.BarcDecSepar, CL8000LCommunicator.CL8000DecSepar).PadLeft(7).Substring(0, 7) + //7-7
                             name.PadRight(32).Substring(0, 32) + //32-32
                             infoText.PadRight(32).Substring(0, 32) + //32-32
                             attribute  /* 1-1 */;
-            return returnString;
         }
 
         public string Send

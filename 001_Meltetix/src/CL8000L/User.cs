@@ -72,10 +72,8 @@ namespace CL8000L
         /// </summary>
         public string GetString()
         {
-            string str = "";
             //<ID,1><USERNAME,16><PIN,4>
-            str = userId + UserName + UserPin;
-            return str;
+            return userId + UserName + UserPin;
         }
         public static User Parse(string user)
         {

@@ -142,7 +142,7 @@ namespace Meltetix.Objects
 
         public object Clone()
         {
-            return ObjectCreator.CreateDeepClone((BarCodes) MemberwiseClone());
+            return ObjectCreator.CreateDeepClone(MemberwiseClone());
         }
 
         #endregion

@@ -22,7 +22,7 @@ namespace Meltetix.Objects
 		private string id;
 		private string documentId;
 		private string text;
-		private decimal actualPrice = (decimal) 0;
+		private decimal actualPrice = 0;
 		private ICustomer customer;
 		private Status status = Status.NotProcessed;
 		private int recordsCount = 0;

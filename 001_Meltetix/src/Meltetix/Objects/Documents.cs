@@ -153,7 +153,7 @@ namespace Meltetix.Objects
 
         public object Clone()
         {
-            return ObjectCreator.CreateDeepClone((Documents) MemberwiseClone());
+            return ObjectCreator.CreateDeepClone(MemberwiseClone());
         }
     }
 }

@@ -182,7 +182,7 @@ namespace Meltetix.Objects
         public object Clone()
         {
             // The deep clone gives the copy its own items and barcode lists.
-            return ObjectCreator.CreateDeepClone((Items) MemberwiseClone());
+            return ObjectCreator.CreateDeepClone(MemberwiseClone());
         }
 
         #endregion

@@ -125,7 +125,7 @@ namespace Meltetix.Objects
     /// </summary>
     [Serializable]
     [DesignerCategory("code")]
-    [GeneratedCode("syraRex", "2.0.50727.42")]
+    [GeneratedCode("xsd", "2.0.50727.42")]
     [DebuggerStepThrough]
     [XmlType(AnonymousType = true)]
     [XmlRoot("Records", Namespace = "http://wellarex.com/schemas/Barc/1.4/answerCommands.xsd", IsNullable = false)]
@@ -140,7 +140,7 @@ namespace Meltetix.Objects
 
         public object Clone()
         {
-            return ObjectCreator.CreateDeepClone((Records) MemberwiseClone());
+            return ObjectCreator.CreateDeepClone(MemberwiseClone());
         }
 
         #endregion

@@ -142,7 +142,7 @@ namespace Meltetix.Objects
         {
             // The shallow copy is taken first and then deep-cloned, so the cloned list does not
             // share elements with this one.
-            return ObjectCreator.CreateDeepClone((SerialNumbers) MemberwiseClone());
+            return ObjectCreator.CreateDeepClone(MemberwiseClone());
         }
 
         #endregion

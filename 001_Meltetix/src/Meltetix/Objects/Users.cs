@@ -147,7 +147,7 @@ namespace Meltetix.Objects
 
         public object Clone()
         {
-            return ObjectCreator.CreateDeepClone((Users) MemberwiseClone());
+            return ObjectCreator.CreateDeepClone(MemberwiseClone());
         }
     }
 }
