@@ -317,12 +317,12 @@ Text.ConvertNationalToBasic(UserName).PadRight(16).Substring(0, 16) +
             i.Price = item.Price;
             i.Quantity = item.Quantity;
             i.Text = item.InfoText;
-            var tmpi = 0;
+            var statusNo = 0;
             // An attribute that is not a digit maps to status 2. A digit maps directly to the
             // Status value with that number.
-            if (!int.TryParse(item.attribute.ToString(), out tmpi))
-                tmpi = 2;
-            i.Status = (Status)tmpi;
+            if (!int.TryParse(item.attribute.ToString(), out statusNo))
+                statusNo = 2;
+            i.Status = (Status)statusNo;
             return i;
         }
     }
@@ -332,12 +332,12 @@ Text.ConvertNationalToBasic(UserName).PadRight(16).Substring(0, 16) +
         public static ISerialNumbers ConvertToModel(SerialNos sns, IObjectCreator oc)
         {
             if (sns == null) return null;
-            ISerialNumbers sn = oc.CreateSerialNumbers();
+            ISerialNumbers bomSNs = oc.CreateSerialNumbers();
             foreach (var item in sns)
             {
-                sn.Add(SN.ConvertToModel(item, oc));
+                bomSNs.Add(SN.ConvertToModel(item, oc));
             }
-            return sn;
+            return bomSNs;
         }
     }
     [ComVisible(false)]
@@ -346,12 +346,12 @@ Text.ConvertNationalToBasic(UserName).PadRight(16).Substring(0, 16) +
         public static IRecords ConvertToModel(Records recs, IObjectCreator oc)
         {
             if (recs == null) return null;
-            IRecords recds = oc.CreateRecords();
+            IRecords bomRecords = oc.CreateRecords();
             foreach (var item in recs)
             {
-                recds.Add(Record.ConvertToModel(item, oc));
+                bomRecords.Add(Record.ConvertToModel(item, oc));
             }
-            return recds;
+            return bomRecords;
         }
     }
     [XmlRoot("Documents")]
@@ -361,16 +361,16 @@ Text.ConvertNationalToBasic(UserName).PadRight(16).Substring(0, 16) +
         public static IDocuments ConvertToModel(Documents docs, IObjectCreator oc, IProgessBar progress)
         {
             if (docs == null) return null;
-            IDocuments docos = oc.CreateDocumets();
+            IDocuments bomDocuments = oc.CreateDocumets();
             var i = 0;
             foreach (var item in docs)
             {
                 // The progress value counts documents converted so far, starting at 1 for the
                 // first one. progress must not be null when docs has items.
                 progress.ProgressValue = ++i;
-                docos.Add(Document.ConvertToModel(item, oc));
+                bomDocuments.Add(Document.ConvertToModel(item, oc));
             }
-            return docos;
+            return bomDocuments;
         }
     }
 }

@@ -101,8 +101,6 @@ namespace CL8000L
         /// <param name="update">Príznak aktualizácie odovzdaný zariadeniu</param>
         public IItems ExportItems(IItems items, bool update)
         {
-            Stopwatch sw = new Stopwatch();
-            sw.Start();
             // Login runs before the try, so a login failure leaves the port as it was and does not
             // reach PortClose.
             Login();
@@ -173,7 +171,6 @@ namespace CL8000L
                 {
                     items.Add(errorItem);
                 }
-                sw.Stop();
             }
             finally
             {
@@ -559,7 +556,7 @@ namespace CL8000L
         {
             // Marks whether the serial number check failed, so that message is rethrown unwrapped
             // instead of being wrapped in the generic "not ready" text.
-            bool yes = true;
+            bool serialNumberMatches = true;
             if (login)
                 return;
             try
@@ -575,7 +572,7 @@ namespace CL8000L
                         // as returned.
                         if (id != DatabankSerialNumber.Trim())
                         {
-                            yes = false;
+                            serialNumberMatches = false;
                             cl8000l.Logout();
                             login = false;
                             throw new Exception("Nie je pripojené zariadenie so správnym sériovým číslom.\n" +
@@ -589,7 +586,7 @@ namespace CL8000L
             }
             catch (Exception ex)
             {
-                if (!yes)
+                if (!serialNumberMatches)
                     throw new Exception(ex.Message);
                 throw new Exception("Zariadenie nie je prichystané na komunikáciu (" + ex.Message + ").", ex);
             }

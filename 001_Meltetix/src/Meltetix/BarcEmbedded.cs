@@ -32,16 +32,16 @@ namespace Meltetix
                 // The registration key arrives with a hive prefix. OpenSubKey on ClassesRoot needs
                 // the path relative to that hive.
                 sb.Replace(@"HKEY_CLASSES_ROOT\", "");
-                RegistryKey bar = Registry.ClassesRoot.OpenSubKey(sb.ToString(), true);
+                RegistryKey classKey = Registry.ClassesRoot.OpenSubKey(sb.ToString(), true);
                 // The "Control" subkey marks the class as a control for COM hosts. UnregisterClass
                 // removes it again.
-                RegistryKey ctrl = bar.CreateSubKey("Control");
+                RegistryKey ctrl = classKey.CreateSubKey("Control");
                 ctrl.Close();
-                RegistryKey inproc = bar.OpenSubKey("InprocServer32", true);
+                RegistryKey inproc = classKey.OpenSubKey("InprocServer32", true);
                 // CodeBase lets COM load the assembly from its file location rather than the GAC.
                 inproc.SetValue("CodeBase", System.Reflection.Assembly.GetExecutingAssembly().CodeBase);
                 inproc.Close();
-                bar.Close();
+                classKey.Close();
             }
             catch (Exception)
             { }
@@ -54,15 +54,15 @@ namespace Meltetix
             {
                 StringBuilder sb = new StringBuilder(key);
                 sb.Replace(@"HKEY_CLASSES_ROOT\", "");
-                RegistryKey bar = Registry.ClassesRoot.OpenSubKey(sb.ToString(), true);
-                bar.DeleteSubKey("Control", false);
-                RegistryKey inproc = bar.OpenSubKey("InprocServer32", true);
+                RegistryKey classKey = Registry.ClassesRoot.OpenSubKey(sb.ToString(), true);
+                classKey.DeleteSubKey("Control", false);
+                RegistryKey inproc = classKey.OpenSubKey("InprocServer32", true);
                 if (inproc != null)
                 {
                     inproc.DeleteValue("CodeBase", false);
                     inproc.Close();
                 }
-                bar.Close();
+                classKey.Close();
             }
             catch (Exception)
             { }
@@ -114,8 +114,7 @@ namespace Meltetix
                 DataOut result = process.Process(xml);
                 if (result == null)
                     return "";
-                string strResult = DataOut.SerializationToStr(result);
-                return strResult;
+                return DataOut.SerializationToStr(result);
             }
             catch (Exception ex)
             {

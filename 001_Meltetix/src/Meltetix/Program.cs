@@ -70,8 +70,8 @@ namespace Meltetix
             if (inFile == "" || outFile == "")
                 throw new Exception("Neboli zadane spravne parametre.");
 
-            Processing intr = new Processing();
-            intr.Process(inFile, outFile);
+            Processing processing = new Processing();
+            processing.Process(inFile, outFile);
         }
     }
 }

@@ -117,11 +117,11 @@ namespace Meltetix.Classes
         public void SetEmbedded()
         {
 
-            GlobalMeltetix.MeltetixNotifyIcon.NotifyIcon.Click += new EventHandler(NotifiClick);
+            GlobalMeltetix.MeltetixNotifyIcon.NotifyIcon.Click += new EventHandler(NotifyIcon_Click);
             SetVisible(true);
         }
 
-        void NotifiClick(object sender, EventArgs e)
+        void NotifyIcon_Click(object sender, EventArgs e)
         {
 
         }

@@ -37,7 +37,7 @@ namespace Meltetix.Forms
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(frmConfig2));
             this.dlgBrowser = new System.Windows.Forms.FolderBrowserDialog();
             this.tt = new System.Windows.Forms.ToolTip(this.components);
-            this.imageButton3 = new Meltetix.Forms.ImageButton();
+            this.ibtnClose = new Meltetix.Forms.ImageButton();
             this.ibtnSave = new Meltetix.Forms.ImageButton();
             this.ibtnShowPOSManager = new Meltetix.Forms.ImageButton();
             this.ibtnShowDevice = new Meltetix.Forms.ImageButton();
@@ -48,7 +48,7 @@ namespace Meltetix.Forms
             this.label5 = new System.Windows.Forms.Label();
             this.nudPOSPort = new System.Windows.Forms.NumericUpDown();
             this.label9 = new System.Windows.Forms.Label();
-            this.button1 = new System.Windows.Forms.Button();
+            this.btnTestServer = new System.Windows.Forms.Button();
             this.label1 = new System.Windows.Forms.Label();
             this.btnRefreshServiceState = new System.Windows.Forms.Button();
             this.btnServiceRestart = new System.Windows.Forms.Button();
@@ -87,20 +87,20 @@ namespace Meltetix.Forms
             this.tt.InitialDelay = 500;
             this.tt.ReshowDelay = 100;
             // 
-            // imageButton3
+            // ibtnClose
             // 
-            this.imageButton3.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(81)))), ((int)(((byte)(145)))), ((int)(((byte)(207)))));
-            this.imageButton3.ButtonDisableImage = null;
-            this.imageButton3.ButtonImage = Meltetix.Properties.Resources.quit_32x32;
-            this.imageButton3.ButtonText = "Zatvoriť";
-            this.imageButton3.Location = new System.Drawing.Point(399, 12);
-            this.imageButton3.Name = "imageButton3";
-            this.imageButton3.Size = new System.Drawing.Size(103, 36);
-            this.imageButton3.TabIndex = 36;
-            this.imageButton3.ToolTip = "Zatvoriť formulár bez uloženia nastavenia";
-            this.tt.SetToolTip(this.imageButton3, "Zatvoriť formulár bez uloženia nastavenia");
-            this.imageButton3.ButtonClick += new System.EventHandler(this.btnCancel_Click);
-            this.imageButton3.KeyDown += new System.Windows.Forms.KeyEventHandler(this.frmConfig2_KeyDown);
+            this.ibtnClose.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(81)))), ((int)(((byte)(145)))), ((int)(((byte)(207)))));
+            this.ibtnClose.ButtonDisableImage = null;
+            this.ibtnClose.ButtonImage = Meltetix.Properties.Resources.quit_32x32;
+            this.ibtnClose.ButtonText = "Zatvoriť";
+            this.ibtnClose.Location = new System.Drawing.Point(399, 12);
+            this.ibtnClose.Name = "ibtnClose";
+            this.ibtnClose.Size = new System.Drawing.Size(103, 36);
+            this.ibtnClose.TabIndex = 36;
+            this.ibtnClose.ToolTip = "Zatvoriť formulár bez uloženia nastavenia";
+            this.tt.SetToolTip(this.ibtnClose, "Zatvoriť formulár bez uloženia nastavenia");
+            this.ibtnClose.ButtonClick += new System.EventHandler(this.btnCancel_Click);
+            this.ibtnClose.KeyDown += new System.Windows.Forms.KeyEventHandler(this.frmConfig2_KeyDown);
             // 
             // ibtnSave
             // 
@@ -220,17 +220,17 @@ namespace Meltetix.Forms
             this.label9.Text = "TCP port";
             this.tt.SetToolTip(this.label9, "TCP port, na ktorom je spustený lorviTo POS Manažér Server");
             // 
-            // button1
+            // btnTestServer
             // 
-            this.button1.ForeColor = System.Drawing.SystemColors.ControlText;
-            this.button1.Location = new System.Drawing.Point(128, 20);
-            this.button1.Name = "button1";
-            this.button1.Size = new System.Drawing.Size(75, 23);
-            this.button1.TabIndex = 6;
-            this.button1.Text = "Test otv.";
-            this.tt.SetToolTip(this.button1, "Test otvorenia a zastavenia servera.");
-            this.button1.UseVisualStyleBackColor = true;
-            this.button1.Click += new System.EventHandler(this.button1_Click);
+            this.btnTestServer.ForeColor = System.Drawing.SystemColors.ControlText;
+            this.btnTestServer.Location = new System.Drawing.Point(128, 20);
+            this.btnTestServer.Name = "btnTestServer";
+            this.btnTestServer.Size = new System.Drawing.Size(75, 23);
+            this.btnTestServer.TabIndex = 6;
+            this.btnTestServer.Text = "Test otv.";
+            this.tt.SetToolTip(this.btnTestServer, "Test otvorenia a zastavenia servera.");
+            this.btnTestServer.UseVisualStyleBackColor = true;
+            this.btnTestServer.Click += new System.EventHandler(this.btnTestServer_Click);
             // 
             // label1
             // 
@@ -462,7 +462,7 @@ namespace Meltetix.Forms
             // 
             this.grpTCPIPServer.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
             | System.Windows.Forms.AnchorStyles.Right)));
-            this.grpTCPIPServer.Controls.Add(this.button1);
+            this.grpTCPIPServer.Controls.Add(this.btnTestServer);
             this.grpTCPIPServer.Controls.Add(this.txtPOSServerIP);
             this.grpTCPIPServer.Controls.Add(this.label5);
             this.grpTCPIPServer.Controls.Add(this.nudPOSPort);
@@ -539,7 +539,7 @@ namespace Meltetix.Forms
             this.ClientSize = new System.Drawing.Size(625, 508);
             this.Controls.Add(this.lblNotAdminRights);
             this.Controls.Add(this.ibtnQuestion);
-            this.Controls.Add(this.imageButton3);
+            this.Controls.Add(this.ibtnClose);
             this.Controls.Add(this.ibtnSave);
             this.Controls.Add(this.lblConfigTitle);
             this.Controls.Add(this.label11);
@@ -585,7 +585,7 @@ namespace Meltetix.Forms
         private Button btnServiceStop;
         private Button btnServiceStart;
         private Button btnRefreshServiceState;
-        private Button button1;
+        private Button btnTestServer;
         private Label lblServiceAdminWarning;
         private Panel pnlDevice;
         private ContextMenuStrip cmnuDevice;
@@ -597,7 +597,7 @@ namespace Meltetix.Forms
         private ImageButton ibtnShowPOSManager;
         private ImageButton ibtnShowDevice;
         private ImageButton ibtnSave;
-        private ImageButton imageButton3;
+        private ImageButton ibtnClose;
         private ImageButton ibtnQuestion;
     }
 }

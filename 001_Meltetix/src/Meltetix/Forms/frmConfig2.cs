@@ -528,7 +528,7 @@ namespace Meltetix.Forms
         }
 
         #region serve service
-        private void button1_Click(object sender, EventArgs e)
+        private void btnTestServer_Click(object sender, EventArgs e)
         {
             try
             {
